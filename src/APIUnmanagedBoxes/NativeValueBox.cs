@@ -1,0 +1,25 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace APIUnmanagedBoxes;
+
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+[NativeCppClass]
+internal struct NativeValueBox
+{
+	private long handle;
+
+	public unsafe static void CopyFrom(NativeValueBox* destination, NativeValueBox* source)
+	{
+		NativeValueBox* ptr = destination;
+		if (ptr != null)
+		{
+			Module1.CopyGcHandle((NativeBoxA*)ptr, (NativeBoxA*)source);
+		}
+	}
+
+	public unsafe static void Destroy(NativeValueBox* box)
+	{
+		Module1.FreeGcHandle((NativeBoxA*)box);
+	}
+}

@@ -1,0 +1,67 @@
+using System;
+using Autodesk.Revit.Proxy.Exceptions;
+
+namespace Autodesk.Revit
+{
+    internal unsafe class ItemDataWeakReference : IDisposable
+    {
+        private ItemDataWeakPointer* m_weakPtr;
+        internal ItemDataWeakReference()
+        {
+            m_weakPtr = null; 
+        }
+        #region Construction and disposal
+        #region Disposal methods
+        /// <summary>
+        /// Member of IDisposable
+        /// Standard dispose method. May be called by finalizer.
+        /// </summary>
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)      // my dispose() is called
+            {
+                deleteWeakPointer();
+            }
+            else           // I'm in the finalizer
+            {
+                deleteWeakPointer();
+            }
+        }
+
+        /// <summary>
+        /// dispose implementation for both manually and automatic dispose calls.
+        /// </summary>
+        private void deleteWeakPointer()
+        {
+            try
+            {
+                if (null != m_weakPtr)
+                {
+                    Module1.DeleteNativeAjx(m_weakPtr, 1u);
+                }
+            }
+            finally
+            {
+                m_weakPtr= null;
+            }
+        }
+
+        /// <summary>
+        /// Standard dispose method. This is the one that should be called explicitly.
+        /// </summary>
+        public void Dispose()
+        {
+            Dispose(true);
+            // avoid finalization.
+            GC.SuppressFinalize(this);
+            GC.KeepAlive(this);
+        }
+
+        ~ItemDataWeakReference()
+        {
+            Dispose(false);
+        }
+        #endregion // Disposal methods
+        #endregion
+    }
+}

@@ -1,0 +1,136 @@
+using System;
+using Autodesk.Revit;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.ExternalService;
+using ManagedTypeMap = Autodesk.Revit.ManagedTypeMap;
+using Autodesk.Revit.Proxy;
+using Autodesk.Revit.Proxy.Base;
+using Autodesk.Revit.Proxy.DB;
+using Autodesk.Revit.Proxy.DB.Base;
+using Autodesk.Revit.Proxy.DB.Events;
+using Autodesk.Revit.Proxy.DB.ExternalService;
+using Autodesk.Revit.Proxy.Exceptions;
+using Autodesk.Revit.Proxy.Misc;
+using Autodesk.Revit.Proxy.ImportExport;
+using Autodesk.Revit.Proxy.SimpleAPI;
+using Autodesk.Revit.Proxy.UI.Events;
+using Autodesk.Revit.Proxy.UI.IDExpose;
+using Autodesk.Revit.Proxy.UI.Selection;
+
+using Autodesk.Revit.Proxy.UI;
+
+namespace Autodesk.Revit.Proxy.UI
+{
+// class ContextMenuManagerProxy
+
+internal unsafe class ContextMenuManagerProxy : IDisposable
+{
+    protected readonly ContextMenuManagerWeakReference m_wpRefObject;
+    protected ContextMenuManager* m_pOwnedObject;
+    #region Methods
+
+    ~ContextMenuManagerProxy()
+    {
+        Dispose( false );
+    }
+
+    internal virtual void ReleaseUnmanagedResources( bool disposing )
+    {
+        {ContextMenuManager* pInstance = m_pOwnedObject;
+        if (pInstance != null)
+        {
+            if (disposing)
+            {
+                ContextMenuManager* pToDelete = pInstance;
+                Module1.destroyContextMenuManager(pToDelete);
+                Module1.delete( (void*)pToDelete, 16ul );
+            }
+            else if (Module1.GetInstanceForProcessAndAppDomain() != null)
+                Module1.addDiscardedContextMenuManager( Module1.getHospice( Module1.GetInstanceForProcessAndAppDomain() ), m_pOwnedObject );
+            else if (Module1.ProxySystemIsShuttingDown())
+            {
+                ContextMenuManager* pToDelete = m_pOwnedObject;
+                if (pToDelete != null)
+                {
+                    Module1.destroyContextMenuManager(pToDelete);
+                    Module1.delete( (void*)pToDelete, 16ul );
+                }
+            }
+
+            m_pOwnedObject = null;
+        }}
+    }
+
+    protected virtual void Dispose( bool disposing )
+    {
+        if (disposing)
+        {
+            try
+            {
+                ReleaseUnmanagedResources( true );
+                GC.SuppressFinalize( this );
+            }
+            finally
+            {
+                ((IDisposable)m_wpRefObject).Dispose();
+            }
+        }
+        else
+        {
+            ReleaseUnmanagedResources( false );
+        }
+    }
+
+    public void Dispose()
+    {
+        Dispose( true );
+
+        GC.SuppressFinalize( this );
+        GC.KeepAlive( this );
+    }
+    #endregion
+
+    #region Properties
+    public bool IsValidObject
+    {
+        get
+        {
+            bool bRet;
+            if (m_pOwnedObject != null)
+                bRet = true;
+            else
+                bRet = m_wpRefObject.isValid();
+
+            GC.KeepAlive( this );
+            return bRet;
+        }
+    }
+    #endregion
+
+    #region Protected Methods
+
+    protected ContextMenuManager* getValidObject()
+    {
+        ContextMenuManager* pRet;
+        ContextMenuManager* pOwned = m_pOwnedObject;
+        if (pOwned != null)
+           pRet = pOwned;
+        else
+           pRet = m_wpRefObject.getValidPtr();
+
+        if (pRet == null)
+            throw new InvalidObjectExceptionProxy( new FunctionIdProxy( "F:\\Ship_4_0\\2027_px64\\Source\\Revit\\DesktopMFCAPI\\gensrc\\APIContextMenuManagerProxy.cpp", 120, "Autodesk::Revit::Proxy::UI::ContextMenuManagerProxy::getValidObject" ), "Cannot access disposed object of type ContextMenuManager." );
+
+        GC.KeepAlive( this );
+        return pRet;
+    }
+
+    internal ContextMenuManager* getNativeObjectAsContextMenuManager()
+    {
+        return getValidObject();
+    }
+
+    #endregion 
+
+}
+}

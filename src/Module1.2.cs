@@ -1,0 +1,1002 @@
+/*
+ * Supports a mixed native/managed module with two kinds of helper. Small pointer helpers read and
+ * write 8-byte pointer slots inside native containers. A startup and shutdown path tracks load
+ * progress and reference counts. InitializeModuleLoad stores a phase message in a GCHandle slot,
+ * raises the unload count ecy and runs gab; if that fails, the stored message becomes a
+ * ModuleLoadException. Unload events and ReleaseUnloadReference lower ecy and run gae only when it
+ * reaches zero. A lock object counted in _exitCount guards the setup of the exit tables, which
+ * _initatexit_m and _initatexit_app_domain each create with 32 entries.
+ */
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Threading;
+
+internal partial class Module1
+{
+    /// <summary>
+    /// Writes the class pointer as a raw 8-byte value into the first slot of tuple and returns
+    /// tuple, so the call can be chained; StoreExactClassPointer and StoreIterClassPointer use the
+    /// same pattern, and LoadClassPointer reads the value back.
+    /// </summary>
+    internal static unsafe std.arp* StoreClassPointer(std.arp* tuple, ARuntimeClass** _This_arg)
+    {
+        *(long*)tuple = (long)_This_arg;
+        return tuple;
+    }
+
+    /// <summary>
+    /// Returns its argument unchanged, as do the other Return* helpers in this file.
+    /// </summary>
+    internal static unsafe std.ash* ReturnSentinel(std.ash* _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe std.piecewise_construct_t* ReturnPiecewiseTag(std.piecewise_construct_t* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.arp* ReturnClassPointer(std.arp* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.IteratorState* ReturnNativeMarker(std.IteratorState* _Arg)
+    {
+        return _Arg;
+    }
+
+    /// <summary>
+    /// Forwards every argument unchanged to fuz.
+    /// </summary>
+    internal static unsafe void ConstructAt(arr* _Al, std.ash* _Ptr, std.piecewise_construct_t* tag, std.arp* first, std.IteratorState* second)
+    {
+        fuz(_Al, _Ptr, tag, first, second);
+    }
+
+    /// <summary>
+    /// Copies the 8-byte slot value from source into _Obj; no count is adjusted, so both slots then
+    /// hold the same pointer.
+    /// </summary>
+    internal static unsafe void CopySharedHandle(std.aro** _Obj, std.aro** source)
+    {
+        *(long*)_Obj = *(long*)source;
+    }
+
+    internal static unsafe std.aro** ReturnSharedHandleRef(std.aro** _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.aro** ReturnSharedHandleRefAlt(std.aro** _Arg)
+    {
+        return _Arg;
+    }
+
+    /// <summary>
+    /// Works as an exchange: if *_Val held A and *_New_val held B, afterwards *_Val holds B and A
+    /// is returned, while *_New_val is left as it was.
+    /// </summary>
+    internal static unsafe std.aro* ExchangeSharedHandle(std.aro** _Val, void** _New_val)
+    {
+        long oldValue = *(long*)_Val;
+        *(long*)_Val = *(long*)_New_val;
+        return (std.aro*)oldValue;
+    }
+
+    internal static unsafe void ReleaseSharedHandle(std.aro** _Obj)
+    {
+    }
+
+    internal static unsafe void DestroyAt(arr* _Al, std.ash* _Ptr)
+    {
+    }
+
+    internal static unsafe std.asa* ReturnAsaValue(std.asa* _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe std.ari* ReturnAriValue(std.ari* _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe AString* ReturnStringValue(AString* _Val, LinkLoadResult* __unnamed001)
+    {
+        return _Val;
+    }
+
+    internal static unsafe arr* CastToAllocator(std.asm* value)
+    {
+        return (arr*)value;
+    }
+
+    internal static unsafe std.asa* CastToAsaFromArm(std.arm* value)
+    {
+        return (std.asa*)value;
+    }
+
+    internal static unsafe std.asn* CastToAsnFromArm(std.arm* value)
+    {
+        return (std.asn*)value;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsLessThanPointer(std.asn* comparer, ARuntimeClass** _Left, ARuntimeClass** _Right)
+    {
+        return (ulong)(*(long*)_Left) < (ulong)(*(long*)_Right);
+    }
+
+    internal static unsafe asf* CastToAsf(std.aqh* value)
+    {
+        return (asf*)value;
+    }
+
+    /// <summary>
+    /// Passes the same address to fvi under two different pointer types.
+    /// </summary>
+    internal static unsafe void ResetControlBlock(std.aqh* value)
+    {
+        fvi((std.ari*)value, (asf*)value);
+    }
+
+    internal static unsafe std.aqp* AllocateNodes(CoordinateSystems.aqo* allocator, ulong nObjects)
+    {
+        // Passes nObjects and 16 to gml and returns the result as std.aqp*.
+        return (std.aqp*)gml(nObjects, 16ul);
+    }
+
+    internal static unsafe AString* CastToStringValue(std.asv* _Val)
+    {
+        return (AString*)_Val;
+    }
+
+    internal static unsafe std.asv* ReturnAsvValue(std.asv* _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe void ConstructStringAt(asf* _Al, std.asv* _Ptr, AString* key, LinkLoadResult* result)
+    {
+        fwa(_Al, _Ptr, key, result);
+    }
+
+    internal static unsafe void CopyHandle(std.arh** _Obj, std.arh** source)
+    {
+        *(long*)_Obj = *(long*)source;
+    }
+
+    internal static unsafe std.arh** ReturnHandleRef(std.arh** _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.arh** ReturnHandleRefAlt(std.arh** _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.arp* StoreExactClassPointer(std.arp* tuple, std._Exact_args_t __unnamed000, ARuntimeClass** _This_arg)
+    {
+        *(long*)tuple = (long)_This_arg;
+        return tuple;
+    }
+
+    internal static unsafe std.aro** ReturnSharedRef(std.aro** _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe std.aro** ReturnSharedRefAlt(std.aro** _Arg)
+    {
+        return _Arg;
+    }
+
+    /// <summary>
+    /// Copies the slot value as CopySharedHandle does, but also returns _Location so the call can
+    /// be used as an assignment expression.
+    /// </summary>
+    internal static unsafe std.aro** AssignSharedHandle(std.aro** _Location, std.aro** source)
+    {
+        *(long*)_Location = *(long*)source;
+        return _Location;
+    }
+
+    internal static unsafe void DestroyNoOp(arr* allocator, std.ash* pointer)
+    {
+    }
+
+    internal static unsafe std.arh* ExchangeHandle(std.arh** _Val, void** _New_val)
+    {
+        long oldValue = *(long*)_Val;
+        *(long*)_Val = *(long*)_New_val;
+        return (std.arh*)oldValue;
+    }
+
+    internal static unsafe void ReleaseHandle(std.arh** _Obj)
+    {
+    }
+
+    internal static unsafe std.asa* ReturnAsaRef(std.asa* _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe std.asn* CastToAsnFromAtd(std.atd* value)
+    {
+        return (std.asn*)value;
+    }
+
+    internal static unsafe uint GetAllocatorSize(arr* _Al)
+    {
+        return fwn(_Al);
+    }
+
+    internal static unsafe arr* CastToArrFromArm(std.arm* value)
+    {
+        return (arr*)value;
+    }
+
+    internal static unsafe asf* CastToAsfFromAte(std.ate* value)
+    {
+        return (asf*)value;
+    }
+
+    internal static unsafe std.ari* CastToAriFromAqh(std.aqh* value)
+    {
+        return (std.ari*)value;
+    }
+
+    internal static unsafe std.atf* CastToAtfFromAqh(std.aqh* value)
+    {
+        return (std.atf*)value;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsEqualString(std.atf* comparer, AString* _Left, AString* _Right)
+    {
+        // The result depends entirely on ger; comparer plays no part in it.
+        return ger(_Left, _Right);
+    }
+
+    internal static unsafe std.arh** ReturnHandleSlot(std.arh** _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe std.arh** AssignHandleSlot(std.arh** _Location, std.arh** source)
+    {
+        *(long*)_Location = *(long*)source;
+        return _Location;
+    }
+
+    internal static unsafe std.ati* StoreIterClassPointer(std.ati* iterator, ARuntimeClass** _Arg)
+    {
+        *(long*)iterator = (long)_Arg;
+        return iterator;
+    }
+
+    internal static unsafe std.ari* ReturnAriRef(std.ari* _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe arr* CastToArrFromAsm(std.asm* value)
+    {
+        return (arr*)value;
+    }
+
+    /// <summary>
+    /// Stores the pointer returned by fxg in the first 8 bytes of value, overwriting whatever was
+    /// there.
+    /// </summary>
+    internal static unsafe void InitializeArm(std.arm* value)
+    {
+        *(long*)value = (long)fxg((arr*)value);
+    }
+
+    internal static unsafe std.atf* CastToAtfFromAtq(std.atq* value)
+    {
+        return (std.atf*)value;
+    }
+
+    internal static unsafe uint GetControlBlockSize(asf* _Al)
+    {
+        return fxj(_Al);
+    }
+
+    internal static unsafe asf* CastToAsfFromAqh(std.aqh* value)
+    {
+        return (asf*)value;
+    }
+
+    internal static unsafe ARuntimeClass** LoadClassPointer(std.arp* _Tuple)
+    {
+        return (ARuntimeClass**)(*(long*)_Tuple);
+    }
+
+    internal static unsafe std.arh* ExchangeHandleSlots(std.arh** _Val, std.arh** _New_val)
+    {
+        long oldValue = *(long*)_Val;
+        *(long*)_Val = *(long*)_New_val;
+        return (std.arh*)oldValue;
+    }
+
+    internal static unsafe std.asn* ReturnAsnRef(std.asn* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std._Zero_then_variadic_args_t* ReturnZeroTag(std._Zero_then_variadic_args_t* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe asf* CastToAsfFromAteAlt(std.ate* value)
+    {
+        return (asf*)value;
+    }
+
+    /// <summary>
+    /// Same pattern as InitializeArm: the pointer returned by fxs overwrites the first 8 bytes of
+    /// value.
+    /// </summary>
+    internal static unsafe void ResetAsf(std.aqh* value)
+    {
+        *(long*)value = (long)fxs((asf*)value);
+    }
+
+    internal static unsafe std.arp* ReturnArpRef(std.arp* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.aro* ExchangeSharedValue(std.aro** _Val, std.aro** _New_val)
+    {
+        long oldValue = *(long*)_Val;
+        *(long*)_Val = *(long*)_New_val;
+        return (std.aro*)oldValue;
+    }
+
+    internal static unsafe void CopySharedValue(std.aro** _Obj, std.aro** source)
+    {
+        *(long*)_Obj = *(long*)source;
+    }
+
+    internal static unsafe std.atf* ReturnAtfRef(std.atf* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe arr* ReturnArrRef(arr* value)
+    {
+        return value;
+    }
+
+    internal static unsafe std.aro** AssignSharedValue(std.aro** _Location, std.aro** source)
+    {
+        *(long*)_Location = *(long*)source;
+        return _Location;
+    }
+
+    internal static unsafe void CopyHandleValue(std.arh** _Obj, std.arh** source)
+    {
+        *(long*)_Obj = *(long*)source;
+    }
+
+    internal static unsafe asf* ReturnAsfRef(asf* value)
+    {
+        return value;
+    }
+
+    internal static unsafe std.arh** ReturnHandleAlt(std.arh** _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.arh** AssignHandleAlt(std.arh** _Location, std.arh** source)
+    {
+        *(long*)_Location = *(long*)source;
+        return _Location;
+    }
+
+    internal static uint MaxUnsignedValue()
+    {
+        return uint.MaxValue;
+    }
+
+    internal static unsafe std.IteratorState* ReturnNativeMarkerExact(std.IteratorState* marker, std._Exact_args_t A_0)
+    {
+        return marker;
+    }
+
+    /// <summary>
+    /// Returns the pointer to the smaller value, and _Left on a tie. Example: *_Left = 3 and
+    /// *_Right = 7 returns _Left; *_Left = 9 and *_Right = 4 returns _Right.
+    /// </summary>
+    internal static unsafe uint* MaxUIntPointer(uint* _Left, uint* _Right)
+    {
+        uint* result;
+        if (*_Right >= *_Left)
+        {
+            result = _Left;
+        }
+        else
+        {
+            result = _Right;
+        }
+        return result;
+    }
+
+    internal static unsafe bool* ReturnBoolPointer(bool* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe void NoOpIteratorBase(std._Iterator_base0* iterator, void* A_0)
+    {
+    }
+
+    internal static unsafe bool* ReturnBoolPointerAlt(bool* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe void CopyUInt32Elements(void* toObj, void* fromObj, ulong count)
+    {
+        // Converts the element count to bytes at 4 bytes each, so 10 elements become 40 bytes, and
+        // passes that count for both buffers. The multiplication is unchecked, so counts of 2^62
+        // or more wrap around.
+        ulong byteCount = count * 4ul;
+        fyt(toObj, byteCount, fromObj, byteCount);
+    }
+
+    internal static unsafe void NoOpUInt32Release(ulong A_0, void* A_1)
+    {
+    }
+
+    internal static unsafe void CopyUInt64Elements(void* toObj, void* fromObj, ulong count)
+    {
+        // Same as CopyUInt32Elements but with 8 bytes per element, so 10 elements become 80 bytes.
+        ulong byteCount = count * 8ul;
+        fyt(toObj, byteCount, fromObj, byteCount);
+    }
+
+    internal static unsafe void NoOpUInt64Release(ulong A_0, void* A_1)
+    {
+    }
+
+    internal static unsafe ARuntimeClass* GetBaseClass(ARuntimeClass* pClass)
+    {
+        return gfh(pClass);
+    }
+
+    internal static unsafe void DisposeInvalidOperation(InvalidOperationException* exception)
+    {
+        // Hands the exception to gcu through its ApplicationException view;
+        // DisposeExternalApplication does the same for its own type.
+        gcu((ApplicationException*)exception);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsInvalidOperationHandled(InvalidOperationException* exception)
+    {
+        // Reports false for every exception passed in.
+        return false;
+    }
+
+    internal static unsafe void DisposeExternalApplication(ExternalApplicationException* exception)
+    {
+        gcu((ApplicationException*)exception);
+    }
+
+    internal static unsafe void delete(void* A_0, void* A_1, e.__clr_placement_new_t A_2)
+    {
+    }
+
+    internal static unsafe void* PlacementNewTagged(ulong __unnamed000, void* _Where, e.__clr_placement_new_t __unnamed002)
+    {
+        // Placement form: no memory is allocated, and the given address is returned as it is.
+        return _Where;
+    }
+
+    internal static void ThrowNestedLoadFailure(System.Exception innerException, System.Exception nestedException)
+    {
+        // Always throws. The message says that a second failure happened after the first load
+        // failure, and the exception carries both the original and the nested exception.
+        throw new NativeModule.ModuleLoadExceptionHandlerException(
+            "A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n",
+            innerException,
+            nestedException);
+    }
+
+    internal static void ThrowLoadFailure(string errorMessage)
+    {
+        throw new NativeModule.ModuleLoadException(errorMessage);
+    }
+
+    internal static void ThrowLoadFailure(string errorMessage, System.Exception innerException)
+    {
+        throw new NativeModule.ModuleLoadException(errorMessage, innerException);
+    }
+
+    internal static void RegisterUnloadHandler(System.EventHandler handler)
+    {
+        NativeModule.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool __scrt_is_safe_for_managed_code()
+    {
+        uint reason;
+
+        // Reads the reason saved in __scrt_native_dllmain_reason; reasons 0 and 1 give false and
+        // every other value gives true.
+        reason = __scrt_native_dllmain_reason;
+        switch (reason)
+        {
+            case 0:
+            case 1:
+                return false;
+        }
+        return true;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe int KeepAliveCookie(void* cookie)
+    {
+        System.GC.KeepAlive((object)int.MaxValue);
+        return 0;
+    }
+
+    [SecuritySafeCritical]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool NeedsNativeStartupCleanup()
+    {
+        bool result = false;
+        // Operator precedence groups this as (fzj() && !ecx) || (fzk() && !edd && state is
+        // uninitialized), so the startup-state check belongs only to the second branch.
+        if (fzj() && !ecx
+            || fzk() && !edd
+                && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized)
+        {
+            result = true;
+        }
+        return result;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool IsInitialized()
+    {
+        return ecv;
+    }
+
+    internal static void ResetExitFlag()
+    {
+        // Each of the reset helpers below puts one static back to its starting value: _initState
+        // gates OnUnloadEvent, _pendingExitCode makes it run only once, and the Progress fields
+        // return to NotStarted.
+        _initState = 0;
+    }
+
+    internal static void ResetRefCount()
+    {
+        _pendingExitCode = 0;
+    }
+
+    internal static void ClearPendingFlag()
+    {
+        _isInitialized = false;
+    }
+
+    internal static void ResetProgressDc()
+    {
+        _progressC = NativeModule.Progress.NotStarted;
+    }
+
+    internal static void ResetProgressCs()
+    {
+        _lockProgressA = NativeModule.Progress.NotStarted;
+    }
+
+    internal static void ResetProgressDe()
+    {
+        _progressD = NativeModule.Progress.NotStarted;
+    }
+
+    internal static void ResetProgressCu()
+    {
+        _lockProgressB = NativeModule.Progress.NotStarted;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe void FailDefaultAppDomainInit(NativeModule.LanguageSupport* languageSupport)
+    {
+        // The message is stored before fzn runs, so if fzn throws, the caught failure reports this
+        // phase's text through GetErrorMessage.
+        SetErrorMessage((avy*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+
+        fzn();
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void RegisterUnloadEvents(NativeModule.LanguageSupport* languageSupport)
+    {
+        // The message is stored first so that a failure during handler registration reports this
+        // phase.
+        SetErrorMessage((avy*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
+
+        RegisterUnloadHandler(new System.EventHandler(OnUnloadEvent));
+    }
+
+    [SecurityCritical]
+    internal static void RunAppExitCallback()
+    {
+        _app_exit_callback();
+    }
+
+    [SecurityCritical]
+    internal static unsafe int RunExitCallbacks(void* cookie)
+    {
+        // Runs the exit callbacks, then clears ecx and edd. _cexit and the return to the
+        // uninitialized startup state happen only when eda was set, and clearing eda makes a
+        // second call skip them.
+        _exit_callback();
+        ecx = false;
+        if (eda)
+        {
+            _cexit();
+            __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
+
+            eda = false;
+        }
+        edd = false;
+
+        return 0;
+    }
+
+    [SecurityCritical]
+    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    [PrePrepareMethod]
+    internal static void OnUnloadEvent(object A_0, System.EventArgs A_1)
+    {
+        // Runs at most once, and only when _initState is nonzero: the first caller swaps
+        // _pendingExitCode from 0 to 1, and later callers see 1 and return. The app exit callback
+        // always runs, but gae runs only when this decrement brings ecy to zero, for example from
+        // 1 to 0.
+        if (_initState != 0 && Interlocked.Exchange(ref _pendingExitCode, 1) == 0)
+        {
+            bool shouldUninitialize;
+            shouldUninitialize = Interlocked.Decrement(ref ecy) == 0;
+            RunAppExitCallback();
+            if (shouldUninitialize)
+                gae();
+        }
+    }
+
+    [SecurityCritical]
+    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    [DebuggerStepThrough]
+    internal static unsafe void ReleaseUnloadReference(NativeModule.LanguageSupport* languageSupport, System.Exception innerException)
+    {
+        // Undoes the ecy increment of a failed load. Any exception raised during this cleanup is
+        // rethrown as a nested load failure with innerException kept as the primary cause, so the
+        // first error is not lost.
+        try
+        {
+            bool shouldUninitialize;
+            shouldUninitialize = Interlocked.Decrement(ref ecy) == 0;
+
+            RunAppExitCallback();
+
+            if (shouldUninitialize)
+                gae();
+        }
+        catch (System.Exception nestedException)
+        {
+            ThrowNestedLoadFailure(innerException, nestedException);
+        }
+        catch
+        {
+            ThrowNestedLoadFailure(innerException, null);
+        }
+    }
+
+    [SecurityCritical]
+    internal static unsafe NativeModule.LanguageSupport* AllocateHandle(NativeModule.LanguageSupport* languageSupport)
+    {
+        // Gives the slot in languageSupport a fresh GCHandle. Every SetErrorMessage and
+        // GetErrorMessage call needs this slot allocated first, and FreeHandle releases it.
+        AllocGCHandle((avy*)languageSupport);
+        return languageSupport;
+    }
+
+    [SecurityCritical]
+    internal static unsafe void FreeHandle(NativeModule.LanguageSupport* languageSupport)
+    {
+        FreeGCHandle((avy*)languageSupport);
+    }
+
+    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe void InitializeModuleLoad(NativeModule.LanguageSupport* languageSupport)
+    {
+        // Records whether ecy was raised, so the catch blocks undo the count only when this call
+        // actually added to it.
+        bool incremented = false;
+
+        RuntimeHelpers.PrepareConstrainedRegions();
+        try
+        {
+            SetErrorMessage((avy*)languageSupport, "The C++ module failed to load.\n");
+
+            RuntimeHelpers.PrepareConstrainedRegions();
+            // The increment and the flag are set together inside finally, which runs to
+            // completion, so incremented is true exactly when ecy was raised.
+            try
+            {
+            }
+            finally
+            {
+                Interlocked.Increment(ref ecy);
+                incremented = true;
+            }
+
+            // gab does the actual load; any exception it throws reaches the handlers below.
+            gab(languageSupport);
+        }
+        catch (System.Exception outerException)
+        {
+            // Releases the reference first, then throws ModuleLoadException with whichever phase
+            // message is in the slot at the time of the failure.
+            if (incremented)
+            {
+                ReleaseUnloadReference(languageSupport, outerException);
+            }
+            ThrowLoadFailure(GetErrorMessage((avy*)languageSupport), outerException);
+        }
+        catch
+        {
+            // Handles exceptions that do not derive from System.Exception the same way, but with
+            // no inner exception to attach.
+            if (incremented)
+            {
+                ReleaseUnloadReference(languageSupport, null);
+            }
+            ThrowLoadFailure(GetErrorMessage((avy*)languageSupport), (System.Exception)null);
+        }
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe string GetErrorMessage(avy* handleSlot)
+    {
+        // The slot holds the GCHandle's IntPtr as an 8-byte value; the target is cast to string,
+        // so it must be a string or null.
+        System.IntPtr handlePointer = new System.IntPtr(*(long*)handleSlot);
+        GCHandle gch = (GCHandle)handlePointer;
+        return (string)gch.Target;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe avy* SetErrorMessage(avy* handleSlot, string message)
+    {
+        System.IntPtr handlePointer = new System.IntPtr(*(long*)handleSlot);
+        GCHandle gch = (GCHandle)handlePointer;
+        // Replaces the handle's target in place, so the slot value itself never changes.
+        gch.Target = message;
+        return handleSlot;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe void FreeGCHandle(avy* handleSlot)
+    {
+        System.IntPtr handlePointer = new System.IntPtr(*(long*)handleSlot);
+        GCHandle gch = (GCHandle)handlePointer;
+        // After the handle is freed, the slot is zeroed so that it no longer holds the freed
+        // value.
+        gch.Free();
+
+        *(long*)handleSlot = 0L;
+    }
+
+    [SecuritySafeCritical]
+    [DebuggerStepThrough]
+    internal static unsafe avy* AllocGCHandle(avy* handleSlot)
+    {
+        // Allocates a normal-strength handle with a null target; SetErrorMessage fills in the
+        // message later.
+        System.IntPtr handleAsInt = (System.IntPtr)GCHandle.Alloc(null);
+        *(long*)handleSlot = (long)handleAsInt.ToPointer();
+        return handleSlot;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe System.ValueType GetStoredValue()
+    {
+        // Returns the GCHandle rebuilt from _exitHandlePointer, boxed as a ValueType, or null when
+        // no pointer is stored.
+        if (_exitHandlePointer != null)
+        {
+            System.IntPtr handlePointer = new System.IntPtr(_exitHandlePointer);
+            return (System.ValueType)GCHandle.FromIntPtr(handlePointer);
+        }
+        return null;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void SetStoredValue(object value)
+    {
+        // Clears the cached pointer before gaq stores the new value.
+        _exitHandlePointer = null;
+        gaq(value);
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool HasStoredValue()
+        => gar() != null;
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static void IncrementStateRef()
+    {
+        // The first call creates the lock object and starts the count at 0, so after it returns
+        // _exitCount is 1; each later call only adds 1.
+        if (!HasStoredValue())
+        {
+            SetStoredValue(new object());
+            _exitCount = 0;
+        }
+        _exitCount = _exitCount + 1;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static void DecrementStateRef()
+    {
+        _exitCount = _exitCount - 1;
+        // Reaching zero calls gas; for example, after two increments the second decrement triggers
+        // it.
+        if (_exitCount == 0)
+        {
+            gas();
+        }
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static void EnterStateLock()
+    {
+        // Locks on the object returned by gar(); the same thread must call ExitStateLock to
+        // release it.
+        Monitor.Enter(gar());
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static void ExitStateLock()
+    {
+        Monitor.Exit(gar());
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool TryEnterStateLock()
+    {
+        bool result = false;
+        // Locks only when the object exists; the return value tells the caller whether a matching
+        // TryExitStateLock is needed.
+        if (HasStoredValue())
+        {
+            EnterStateLock();
+            result = true;
+        }
+        return result;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool TryExitStateLock()
+    {
+        bool result = false;
+        if (HasStoredValue())
+        {
+            ExitStateLock();
+            result = true;
+        }
+        return result;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool IncrementAndCheck()
+    {
+        // IncrementStateRef creates the lock object when it is missing, so the result reports
+        // whether it exists after the increment.
+        IncrementStateRef();
+        return HasStoredValue();
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static void DecrementState()
+    {
+        DecrementStateRef();
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe int _initatexit_m()
+    {
+        bool inAppDomain = true;
+        int status = 0;
+        // Only when IncrementAndCheck reports true does this allocate a 256-byte block, which
+        // holds 256 / 8 = 32 pointer entries. The start and end pointers both get the encoded
+        // block address, so the list starts empty, and status becomes 1.
+        if (IncrementAndCheck() == inAppDomain)
+        {
+            System.IntPtr p;
+            p = Marshal.AllocHGlobal(256);
+            efa = (delegate*<void>*)EncodePointer(p.ToPointer());
+            efe = efa;
+            efb = 256 / 8;
+            status = 1;
+        }
+        return status;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe int _initatexit_app_domain()
+    {
+        bool inAppDomain = true;
+        // Same setup for the app-domain exit list, except that it returns 1 even when no table is
+        // allocated.
+        if (IncrementAndCheck() == inAppDomain)
+        {
+            System.IntPtr p;
+            p = Marshal.AllocHGlobal(256);
+            __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(p.ToPointer());
+            __onexitend_app_domain = __onexitbegin_app_domain;
+            __exit_list_size_app_domain = 256 / 8;
+        }
+        return 1;
+    }
+
+    [DebuggerStepThrough]
+    internal static System.ModuleHandle GetThisModuleHandle()
+    {
+        // The module that holds NativeModule.ThisModule is the one whose metadata tokens
+        // ResolveMethodPointer resolves.
+        return typeof(NativeModule.ThisModule).Module.ModuleHandle;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe delegate*<void*> ResolveMethodPointer(delegate*<void*> methodToken)
+    {
+        System.IntPtr methodEntry;
+        System.RuntimeMethodHandle methodHandle;
+        System.ModuleHandle module = GetThisModuleHandle();
+        // Treats the pointer value as a metadata token: its numeric value is cast to int, resolved
+        // to a method in this module, and that method's native entry point is returned.
+        methodHandle = module.ResolveMethodHandle((int)(nint)methodToken);
+        methodEntry = methodHandle.GetFunctionPointer();
+        return (delegate*<void*>)methodEntry.ToPointer();
+    }
+}

@@ -1,0 +1,1215 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Security;
+
+internal partial class Module1
+{
+  internal static unsafe NativeHandle* AllocGcHandle(NativeHandle* h, object t)
+  {
+    IntPtr num = (IntPtr) GCHandle.Alloc(t);
+    long* pointer = (long*) h;
+    *pointer = (long) num;
+    return h;
+  }
+
+  [SecurityCritical]
+  [DebuggerStepThrough]
+  internal static unsafe void FreeGcHandle(NativeBoxA* h)
+  {
+    IntPtr num = new IntPtr(*(long*) (int*) h);
+    IntPtr intPtr = num;
+    GCHandle gcHandle = (GCHandle) intPtr;
+    gcHandle.Free();
+    int* numPtr = (int*) h;
+    long* pointer = (long*) numPtr;
+    int num1 = 0;
+    *pointer = (long) num1;
+  }
+
+  [SpecialName]
+  internal static unsafe NativeBoxA* CopyGcHandle(
+    NativeBoxA* h,
+    NativeBoxA* r)
+  {
+    IntPtr num1 = new IntPtr(*(long*) (int*) r);
+    IntPtr intPtr;
+    GCHandle gcHandle = (GCHandle) num1;
+    IntPtr num2 = (IntPtr) GCHandle.Alloc(gcHandle.Target);
+    intPtr = num2;
+    long* pointer = (long*) h;
+    *pointer = (long) intPtr;
+    return h;
+  }
+
+  internal static unsafe NativeBoxA* AllocTypeGcHandle(
+    NativeBoxA* h,
+    Type t)
+  {
+    IntPtr num = (IntPtr) GCHandle.Alloc((object) t);
+    long* pointer = (long*) h;
+    *pointer = (long) num;
+    return h;
+  }
+
+  internal static unsafe APIUnmanagedBoxes.NativeValueBox* AllocTypeBoxHandle(
+    APIUnmanagedBoxes.NativeValueBox* h,
+    Type pObject)
+  {
+    IntPtr num = (IntPtr) GCHandle.Alloc((object) pObject);
+    long* pointer = (long*) h;
+    *pointer = (long) num;
+    return h;
+  }
+
+  internal static unsafe NativeMovableLink* MoveAssignNative(
+    NativeMovableLink* h,
+    NativeMovableLink* other)
+  {
+    int* numPtr = (int*) h;
+    long* pointer = (long*) numPtr;
+    long num = 0;
+    *pointer = num;
+    MoveNativeLink(h, other);
+    return h;
+  }
+
+  internal static unsafe void ReadNativeString(
+    AString* nativeObj,
+    ref string managedObj,
+    _api_proxytype_tag_astring tag)
+  {
+    managedObj = new string((char*) GetNativeStringChars(nativeObj));
+  }
+
+  internal static unsafe void WriteNativeString(
+    string managedObj,
+    AString* nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_astring tag)
+  {
+    ConvertStringToNative(managedObj, nativeObj, convParam);
+  }
+
+  internal static unsafe void ReadNativeInt(
+    int* nativeObj,
+    ref int managedObj,
+    _api_proxytype_tag_implicit tag)
+  {
+    managedObj = *nativeObj;
+  }
+
+  internal static unsafe void WriteToastDurationEnum(
+    ref Autodesk.Revit.Proxy.UI.AToastNotificationDurationProxy managedObj,
+    AToastNotificationDuration.Enum* nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_enum tag)
+  {
+    int* numPtr = (int*) nativeObj;
+    Autodesk.Revit.Proxy.UI.AToastNotificationDurationProxy durationProxy = managedObj;
+    int num1 = (int) durationProxy;
+    *numPtr = num1;
+  }
+
+  internal static unsafe void WriteToastIconEnum(
+    ref Autodesk.Revit.Proxy.UI.AToastNotificationIconProxy managedObj,
+    AToastNotificationIcon.Enum* nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_enum tag)
+  {
+    int* numPtr = (int*) nativeObj;
+    Autodesk.Revit.Proxy.UI.AToastNotificationIconProxy notificationIconProxy = managedObj;
+    int num = (int) notificationIconProxy;
+    *numPtr = num;
+  }
+
+  internal static unsafe void ReadNativeBool(
+    bool* nativeObj,
+    ref bool managedObj,
+    _api_proxytype_tag_implicit tag)
+  {
+    managedObj = *(byte*) nativeObj != (byte) 0;
+  }
+
+  internal static unsafe void ReadWebServicesBaseUI(
+    AdWebServicesBaseUI* nativeObj,
+    ref Autodesk.Revit.Proxy.AdWebServicesBaseUIProxy managedObj,
+    _api_proxytype_tag_refclass tag)
+  {
+    if (nativeObj == null)
+    {
+      managedObj = (Autodesk.Revit.Proxy.AdWebServicesBaseUIProxy) null;
+    }
+    else
+    {
+      Autodesk.Revit.Proxy.AdWebServicesBaseUIProxy servicesBaseUiProxy = new Autodesk.Revit.Proxy.AdWebServicesBaseUIProxy((IntPtr) (void*) nativeObj, false);
+      managedObj = servicesBaseUiProxy;
+    }
+  }
+
+  internal static unsafe void WriteAppFrameThemeEnum(
+    ref Autodesk.Revit.Proxy.UI.UIThemeProxy managedObj,
+    AppFrameTheme.Enum* nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_enum tag)
+  {
+    int* numPtr = (int*) nativeObj;
+    Autodesk.Revit.Proxy.UI.UIThemeProxy uiThemeProxy = managedObj;
+    int num = (int) uiThemeProxy;
+    *numPtr = num;
+  }
+
+  internal static unsafe void ReadNativeColor(
+    uint* nativeObj,
+    ref Autodesk.Revit.Proxy.DB.ColorProxy managedObj,
+    _api_proxytype_tag_acolor tag)
+  {
+    Autodesk.Revit.Proxy.DB.ColorProxy colorProxy = new Autodesk.Revit.Proxy.DB.ColorProxy((uint) *nativeObj);
+    managedObj = colorProxy;
+  }
+
+  internal static unsafe void ReadAppFrameThemeEnum(
+    AppFrameTheme.Enum* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.UIThemeProxy managedObj,
+    _api_proxytype_tag_enum tag)
+  {
+    int* numPtr = (int*) nativeObj;
+    managedObj = (Autodesk.Revit.Proxy.UI.UIThemeProxy) *numPtr;
+  }
+
+  internal static unsafe void WriteNativeBool(
+    ref bool managedObj,
+    bool* nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_implicit tag)
+  {
+    *nativeObj = managedObj;
+  }
+
+  internal static unsafe void ReadContextMenuManager(
+    ContextMenuManager* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.ContextMenuManagerProxy managedObj,
+    _api_proxytype_tag_refclass tag)
+  {
+    if (nativeObj == null)
+    {
+      managedObj = (Autodesk.Revit.Proxy.UI.ContextMenuManagerProxy) null;
+    }
+    else
+    {
+      Autodesk.Revit.Proxy.UI.ContextMenuManagerProxy menuManagerProxy = new Autodesk.Revit.Proxy.UI.ContextMenuManagerProxy((IntPtr) (void*) nativeObj, false);
+      managedObj = menuManagerProxy;
+    }
+  }
+
+  internal static unsafe void WriteContextMenuCreator(
+    ref Autodesk.Revit.Proxy.UI.IContextMenuCreatorBase managedObj,
+    IContextMenuCreator** nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_interface tag)
+  {
+    ConvertContextMenuCreatorProxyToNative(managedObj, nativeObj, convParam);
+  }
+
+  internal static unsafe void WriteContextMenu(
+    ref Autodesk.Revit.Proxy.UI.ContextMenuProxy managedObj,
+    ContextMenu** nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertContextMenuProxyToNative(managedObj, nativeObj, convParam);
+  }
+
+  internal static unsafe void WriteMenuItem(
+    ref Autodesk.Revit.Proxy.UI.MenuItemProxy managedObj,
+    MenuItem** nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertMenuItemProxyToNative(managedObj, nativeObj, convParam);
+  }
+
+  internal static unsafe void WriteNativeInt(
+    ref int managedObj,
+    int* nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_implicit tag)
+  {
+    *nativeObj = managedObj;
+  }
+
+  internal static unsafe void ReadDockablePaneId(
+    DockablePaneId* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.DockablePaneIdProxy managedObj,
+    _api_proxytype_tag_guid tag)
+  {
+    ConvertNativeToDockablePaneIdProxy(nativeObj, ref managedObj);
+  }
+
+  internal static unsafe void WriteDockablePaneState(
+    ref Autodesk.Revit.Proxy.UI.DockablePaneStateProxy managedObj,
+    DockablePaneState** nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertDockablePaneStateProxyToNative(managedObj, nativeObj, convParam);
+  }
+
+  internal static unsafe void ReadDockPositionEnum(
+    DockPosition.Enum* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.DockPositionProxy managedObj,
+    _api_proxytype_tag_enum tag)
+  {
+    int* numPtr = (int*) nativeObj;
+    managedObj = (Autodesk.Revit.Proxy.UI.DockPositionProxy) *numPtr;
+  }
+
+  internal static unsafe void WriteDockPositionEnum(
+    ref Autodesk.Revit.Proxy.UI.DockPositionProxy managedObj,
+    DockPosition.Enum* nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_enum tag)
+  {
+    int* numPtr = (int*) nativeObj;
+    Autodesk.Revit.Proxy.UI.DockPositionProxy dockPositionProxy = managedObj;
+    int num = (int) dockPositionProxy;
+    *numPtr = num;
+  }
+
+  internal static unsafe void ReadScreenRectangle(
+    ScreenRectangle* nativeObj,
+    ref Autodesk.Revit.Proxy.DB.RectangleProxy managedObj,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertNativeToRectangleProxy(nativeObj, ref managedObj);
+  }
+
+  internal static unsafe void WriteDockablePaneId(
+    ref Autodesk.Revit.Proxy.UI.DockablePaneIdProxy managedObj,
+    DockablePaneId* nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_guid tag)
+  {
+    ConvertDockablePaneIdProxyToNative(managedObj, nativeObj, convParam);
+  }
+
+  internal static unsafe void WriteScreenRectangle(
+    ref Autodesk.Revit.Proxy.DB.RectangleProxy managedObj,
+    ScreenRectangle** nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertRectangleProxyToNative(managedObj, nativeObj, convParam);
+  }
+
+  internal static unsafe void WriteDockablePane(
+    ref Autodesk.Revit.Proxy.UI.DockablePaneProxy managedObj,
+    DockablePane** nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertDockablePaneProxyToNative(managedObj, nativeObj, convParam);
+  }
+
+  internal static unsafe void ReadDoubleClickOptions(
+    DoubleClickOptions* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.DoubleClickOptionsProxy managedObj,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertNativeToDoubleClickOptionsProxy(nativeObj, ref managedObj);
+  }
+
+  internal static unsafe void WriteDoubleClickTargetEnum(
+    ref Autodesk.Revit.Proxy.UI.DoubleClickTargetProxy managedObj,
+    DoubleClickTarget.Enum* nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_enum tag)
+  {
+    int* numPtr = (int*) nativeObj;
+    Autodesk.Revit.Proxy.UI.DoubleClickTargetProxy doubleClickTargetProxy = managedObj;
+    int num = (int) doubleClickTargetProxy;
+    *numPtr = num;
+  }
+
+  internal static unsafe void ReadDoubleClickActionEnum(
+    DoubleClickAction.Enum* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.DoubleClickActionProxy managedObj,
+    _api_proxytype_tag_enum tag)
+  {
+    int* numPtr = (int*) nativeObj;
+    managedObj = (Autodesk.Revit.Proxy.UI.DoubleClickActionProxy) *numPtr;
+  }
+
+  internal static unsafe void WriteDoubleClickActionEnum(
+    ref Autodesk.Revit.Proxy.UI.DoubleClickActionProxy managedObj,
+    DoubleClickAction.Enum* nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_enum tag)
+  {
+    int* numPtr = (int*) nativeObj;
+    Autodesk.Revit.Proxy.UI.DoubleClickActionProxy doubleClickActionProxy = managedObj;
+    int num = (int) doubleClickActionProxy;
+    *numPtr = num;
+  }
+
+  internal static unsafe void ReadContextMenu(
+    ContextMenu* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.ContextMenuProxy managedObj,
+    _api_proxytype_tag_refclass tag)
+  {
+    if (nativeObj == null)
+    {
+      managedObj = (Autodesk.Revit.Proxy.UI.ContextMenuProxy) null;
+    }
+    else
+    {
+      Autodesk.Revit.Proxy.UI.ContextMenuProxy menuProxy = new Autodesk.Revit.Proxy.UI.ContextMenuProxy((IntPtr) (void*) nativeObj, false);
+      managedObj = menuProxy;
+    }
+  }
+
+  internal static unsafe void FormatNativeString(
+    AString* h,
+    char* fmt,
+    char* n,
+    char* p,
+    char* r,
+    char* s)
+  {
+    FormatNativeStringCore(h, fmt, (ushort*) n, (ushort*) p, (ushort*) r, (ushort*) s);
+  }
+
+  internal static unsafe void ReadNativeGuid(
+    GUIDvalue* nativeObj,
+    ref Guid managedObj,
+    _api_proxytype_tag_guidvalue tag)
+  {
+    ConvertNativeToGuid(nativeObj, ref managedObj);
+  }
+
+  internal static unsafe void WriteNativeGuid(
+    ref Guid managedObj,
+    GUIDvalue* nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_guidvalue tag)
+  {
+    ConvertGuidToNative(ref managedObj, nativeObj, convParam);
+  }
+
+  internal static unsafe void ReadDocument(
+    ADocument* nativeObj,
+    ref Autodesk.Revit.Proxy.DB.DocumentProxy managedObj,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertNativeToDocumentProxy(nativeObj, ref managedObj);
+  }
+
+  internal static unsafe void ReadElementId(
+    ElementId* nativeObj,
+    ref Autodesk.Revit.Proxy.DB.ElementIdProxy managedObj,
+    _api_proxytype_tag_elementid tag)
+  {
+    Autodesk.Revit.Proxy.DB.ElementIdProxy elementIdProxy = new Autodesk.Revit.Proxy.DB.ElementIdProxy(*nativeObj);
+    managedObj = elementIdProxy;
+  }
+
+  internal static unsafe void WriteUpdaterId(
+    ref Autodesk.Revit.Proxy.DB.UpdaterIdProxy managedObj,
+    UpdaterId** nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertUpdaterIdProxyToNative(managedObj, nativeObj, convParam);
+  }
+
+  internal static unsafe void WriteDocument(
+    ref Autodesk.Revit.Proxy.DB.DocumentProxy managedObj,
+    ADocument** nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertDocumentProxyToNative(managedObj, nativeObj, convParam);
+  }
+
+  internal static unsafe void WriteElementId(
+    Autodesk.Revit.Proxy.DB.ElementIdProxy managedObj,
+    ElementId* nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_elementid tag)
+  {
+    ConvertElementIdProxyToNative(managedObj, nativeObj, convParam);
+  }
+
+  internal static unsafe void ReadUpdaterId(
+    UpdaterId* nativeObj,
+    ref Autodesk.Revit.Proxy.DB.UpdaterIdProxy managedObj,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertNativeToUpdaterIdProxy(nativeObj, ref managedObj);
+  }
+
+  internal static unsafe void ReadParamDefButtonUIProvider(
+    IParamDefExternalButtonUIProvider* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.IParamDefExternalButtonUIProviderBase managedObj,
+    _api_proxytype_tag_interface tag)
+  {
+    ConvertNativeToParamDefButtonUIProvider(nativeObj, ref managedObj);
+  }
+
+  internal static unsafe void ReadProjectBrowserOptions(
+    ProjectBrowserOptions* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.ProjectBrowserOptionsProxy managedObj,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertNativeToProjectBrowserOptionsProxy(nativeObj, ref managedObj);
+  }
+
+  internal static unsafe void ReadThemeChangedTypeEnum(
+    ThemeChangedType.Enum* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.ThemeTypeProxy managedObj,
+    _api_proxytype_tag_enum tag)
+  {
+    int* numPtr = (int*) nativeObj;
+    managedObj = (Autodesk.Revit.Proxy.UI.ThemeTypeProxy) *numPtr;
+  }
+
+  internal static unsafe std.NativeBuffer64* ReturnSameStdPointer(std.NativeBuffer64* _Arg) => _Arg;
+
+  internal static unsafe CoordinateSystems.NodeVector* ClearNativeVectorPointer(CoordinateSystems.NodeVector* h)
+  {
+    int* numPtr = (int*) h;
+    long* pointer = (long*) numPtr;
+    long num = 0;
+    *pointer = num;
+    return h;
+  }
+
+  internal static unsafe void ReleaseNativeBuffer(ulong count, void* buffer)
+  {
+  }
+
+  internal static unsafe IParamDefExternalButtonUIProvider* GetParamDefButtonUIProvider(
+    ParamDefButtonUIProviderLink* h)
+  {
+    return (IParamDefExternalButtonUIProvider*) GetLinkTarget((ProxyLink*) h);
+  }
+
+  internal static unsafe ParamDefButtonUIProviderLink* SetParamDefButtonUIProvider(
+    ParamDefButtonUIProviderLink* h,
+    IParamDefExternalButtonUIProvider* ptr)
+  {
+    ReferenceableClass* number;
+    if ((IntPtr) (void*) ptr != IntPtr.Zero)
+    {
+      ReferenceableClass* pointer = (ReferenceableClass*) ptr;
+      number = AddReference(pointer);
+    }
+    else
+      number = (ReferenceableClass*) null;
+    SetLinkTarget((ProxyLink*) h, number);
+    return h;
+  }
+
+  internal static unsafe ExternalCommandsData* GetExternalCommandsData(
+    ExternalCommandsDataLink* h)
+  {
+    return (ExternalCommandsData*) GetLinkTarget((ProxyLink*) h);
+  }
+
+  internal static unsafe ExternalCommandsDataLink* SetExternalCommandsData(
+    ExternalCommandsDataLink* h,
+    ExternalCommandsData* ptr)
+  {
+    ReferenceableClass* number;
+    if ((IntPtr) (void*) ptr != IntPtr.Zero)
+    {
+      ReferenceableClass* pointer = (ReferenceableClass*) ptr;
+      number = AddReference(pointer);
+    }
+    else
+      number = (ReferenceableClass*) null;
+    SetLinkTarget((ProxyLink*) h, number);
+    return h;
+  }
+
+  internal static unsafe IContextMenuCreator* GetContextMenuCreator(
+    ContextMenuCreatorLink* h)
+  {
+    return (IContextMenuCreator*) GetLinkTarget((ProxyLink*) h);
+  }
+
+  internal static unsafe ContextMenuCreatorLink* SetContextMenuCreator(
+    ContextMenuCreatorLink* h,
+    IContextMenuCreator* ptr)
+  {
+    ReferenceableClass* number;
+    if ((IntPtr) (void*) ptr != IntPtr.Zero)
+    {
+      ReferenceableClass* pointer = (ReferenceableClass*) ptr;
+      number = AddReference(pointer);
+    }
+    else
+      number = (ReferenceableClass*) null;
+    SetLinkTarget((ProxyLink*) h, number);
+    return h;
+  }
+
+  internal static unsafe ContextMenuManager* GetContextMenuManager(
+    ContextMenuManagerLink* h)
+  {
+    return (ContextMenuManager*) GetLinkTarget((ProxyLink*) h);
+  }
+
+  internal static unsafe ContextMenuManagerLink* SetContextMenuManager(
+    ContextMenuManagerLink* h,
+    ContextMenuManager* ptr)
+  {
+    ReferenceableClass* number;
+    if ((IntPtr) (void*) ptr != IntPtr.Zero)
+    {
+      ReferenceableClass* pointer = (ReferenceableClass*) ptr;
+      number = AddReference(pointer);
+    }
+    else
+      number = (ReferenceableClass*) null;
+    SetLinkTarget((ProxyLink*) h, number);
+    return h;
+  }
+
+  internal static unsafe ContextMenu* GetContextMenu(
+    ContextMenuLink* h)
+  {
+    return (ContextMenu*) GetLinkTarget((ProxyLink*) h);
+  }
+
+  internal static unsafe ContextMenuLink* SetContextMenu(
+    ContextMenuLink* h,
+    ContextMenu* ptr)
+  {
+    ReferenceableClass* number;
+    if ((IntPtr) (void*) ptr != IntPtr.Zero)
+    {
+      ReferenceableClass* pointer = (ReferenceableClass*) ptr;
+      number = AddReference(pointer);
+    }
+    else
+      number = (ReferenceableClass*) null;
+    SetLinkTarget((ProxyLink*) h, number);
+    return h;
+  }
+
+  internal static unsafe AdWebServicesBaseUI* GetWebServicesBaseUI(
+    WebServicesBaseUILink* h)
+  {
+    return (AdWebServicesBaseUI*) GetLinkTarget((ProxyLink*) h);
+  }
+
+  internal static unsafe WebServicesBaseUILink* SetWebServicesBaseUI(
+    WebServicesBaseUILink* h,
+    AdWebServicesBaseUI* ptr)
+  {
+    ReferenceableClass* number;
+    if ((IntPtr) (void*) ptr != IntPtr.Zero)
+    {
+      ReferenceableClass* pointer = (ReferenceableClass*) ptr;
+      number = AddReference(pointer);
+    }
+    else
+      number = (ReferenceableClass*) null;
+    SetLinkTarget((ProxyLink*) h, number);
+    return h;
+  }
+
+  internal static unsafe void MoveUInt64Block(
+    void* toObj,
+    void* fromObj,
+    ulong count,
+    [MarshalAs(UnmanagedType.U1)] bool flag)
+  {
+    memmove(toObj, fromObj, 8UL * count);
+  }
+
+  internal static unsafe AToastNotification* GetToastNotification(
+    ToastNotificationLink* h)
+  {
+    return (AToastNotification*) GetLinkTarget((ProxyLink*) h);
+  }
+
+  internal static unsafe ToastNotificationLink* SetToastNotification(
+    ToastNotificationLink* h,
+    AToastNotification* ptr)
+  {
+    ReferenceableClass* number;
+    if ((IntPtr) (void*) ptr != IntPtr.Zero)
+    {
+      ReferenceableClass* pointer = (ReferenceableClass*) ptr;
+      number = AddReference(pointer);
+    }
+    else
+      number = (ReferenceableClass*) null;
+    SetLinkTarget((ProxyLink*) h, number);
+    return h;
+  }
+
+  internal static unsafe void NoOpStdDestroy(std.EmptyTag* h)
+  {
+  }
+
+  internal static unsafe void* DeleteNativeAkc(ProxyLinkHolderA* h, uint flags)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+    if ((flags & 1U) != 0U)
+      delete((void*) h, 8UL);
+    return (void*) h;
+  }
+
+  internal static unsafe void* DeleteNativeAkb(ProxyLinkHolderB* h, uint flags)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+    if ((flags & 1U) != 0U)
+      delete((void*) h, 8UL);
+    return (void*) h;
+  }
+
+  internal static unsafe void* DeleteNativeAjx(ProxyLinkHolderC* h, uint flags)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+    if ((flags & 1U) != 0U)
+      delete((void*) h, 8UL);
+    return (void*) h;
+  }
+
+  internal static unsafe void* DeleteNativeAjw(ParamDefButtonUIProviderLink* h, uint flags)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+    if ((flags & 1U) != 0U)
+      delete((void*) h, 8UL);
+    return (void*) h;
+  }
+
+  internal static unsafe void* DeleteNativeAjt(ExternalCommandsDataLink* h, uint flags)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+    if ((flags & 1U) != 0U)
+      delete((void*) h, 8UL);
+    return (void*) h;
+  }
+
+  internal static unsafe void* DeleteNativeAjs(ProxyLinkHolderD* h, uint flags)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+    if ((flags & 1U) != 0U)
+      delete((void*) h, 8UL);
+    return (void*) h;
+  }
+
+  internal static unsafe void* DeleteNativeAjr(ContextMenuCreatorLink* h, uint flags)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+    if ((flags & 1U) != 0U)
+      delete((void*) h, 8UL);
+    return (void*) h;
+  }
+
+  internal static unsafe void* DeleteNativeAjq(ContextMenuManagerLink* h, uint flags)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+    if ((flags & 1U) != 0U)
+      delete((void*) h, 8UL);
+    return (void*) h;
+  }
+
+  internal static unsafe void* DeleteNativeAjp(ContextMenuLink* h, uint flags)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+    if ((flags & 1U) != 0U)
+      delete((void*) h, 8UL);
+    return (void*) h;
+  }
+
+  internal static unsafe void* DeleteNativeAjo(MenuItemLink* h, uint flags)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+    if ((flags & 1U) != 0U)
+      delete((void*) h, 8UL);
+    return (void*) h;
+  }
+
+  internal static unsafe void* DeleteNativeAjn(WebServicesBaseUILink* h, uint flags)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+    if ((flags & 1U) != 0U)
+      delete((void*) h, 8UL);
+    return (void*) h;
+  }
+
+  internal static unsafe void* DeleteNativeAjm(ToastNotificationLink* h, uint flags)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+    if ((flags & 1U) != 0U)
+      delete((void*) h, 8UL);
+    return (void*) h;
+  }
+
+  internal static unsafe void ReleaseNativeAkc(ProxyLinkHolderA* h)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+  }
+
+  internal static unsafe void ReleaseNativeAkb(ProxyLinkHolderB* h)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+  }
+
+  internal static unsafe void ReleaseNativeAjx(ProxyLinkHolderC* h)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+  }
+
+  internal static unsafe void ReleaseNativeAjw(ParamDefButtonUIProviderLink* h)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+  }
+
+  internal static unsafe void ReleaseNativeAjt(ExternalCommandsDataLink* h)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+  }
+
+  internal static unsafe void ReleaseNativeAjs(ProxyLinkHolderD* h)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+  }
+
+  internal static unsafe void ReleaseNativeAjr(ContextMenuCreatorLink* h)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+  }
+
+  internal static unsafe void ReleaseNativeAjq(ContextMenuManagerLink* h)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+  }
+
+  internal static unsafe void ReleaseNativeAjp(ContextMenuLink* h)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+  }
+
+  internal static unsafe void ReleaseNativeAjo(MenuItemLink* h)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+  }
+
+  internal static unsafe void ReleaseNativeAjn(WebServicesBaseUILink* h)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+  }
+
+  internal static unsafe void ReleaseNativeAjm(ToastNotificationLink* h)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+  }
+
+  internal static unsafe void WriteParamDefButtonUIProvider(
+    ref Autodesk.Revit.Proxy.UI.IParamDefExternalButtonUIProviderBase managedObj,
+    IParamDefExternalButtonUIProvider** nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_interface tag)
+  {
+    ConvertParamDefButtonUIProviderToNative(managedObj, nativeObj, convParam);
+  }
+
+  internal static unsafe void ReadProjectBrowserItemInfo(
+    ProjectBrowserItemInfo* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.ProjectBrowserItemInfoProxy managedObj,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertNativeToProjectBrowserItemInfoProxy(nativeObj, ref managedObj);
+  }
+
+  internal static unsafe int* ReturnSameIntPointer(int* t) => t;
+
+  internal static unsafe void ReadRevitFileInfo(
+    RevitFileInfo* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.RevitFileInfoProxy managedObj,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertNativeToRevitFileInfoProxy(nativeObj, ref managedObj);
+  }
+
+  internal static unsafe void WriteLinkLoadResult(
+    ref Autodesk.Revit.Proxy.DB.LinkLoadResultProxy managedObj,
+    LinkLoadResult** nativeObj,
+    ManagedProxyToNativeParameter convParam,
+    _api_proxytype_tag_refclass tag)
+  {
+    ConvertLinkLoadResultProxyToNative(managedObj, nativeObj, convParam);
+  }
+
+  internal static unsafe AString* ReturnSameNativeString(
+    AString* t)
+  {
+    return t;
+  }
+
+  internal static unsafe LinkLoadResult* ReturnSameLinkLoadResult(
+    LinkLoadResult* t)
+  {
+    return t;
+  }
+
+  internal static unsafe void SwapPointers(
+    double** _Left,
+    double** _Right)
+  {
+    double* left = *_Left;
+    *_Left = *_Right;
+    *_Right = left;
+  }
+
+  internal static unsafe std.StdBlock* GetStdPointerTarget(CoordinateSystems.BlockHolder* h) => (std.StdBlock*) *(long*) h;
+
+  internal static unsafe void NoOpDestroyApt(CoordinateSystems.BlockSlot* h)
+  {
+  }
+
+  internal static unsafe CoordinateSystems.BlockSlot* ResetApt(CoordinateSystems.BlockSlot* h)
+  {
+    *(long*) h = 0L;
+    return h;
+  }
+
+  internal static unsafe void NoOpDestroyApu(CoordinateSystems.BlockSlotBase* h)
+  {
+  }
+
+  internal static unsafe void FreeNativeVectorBuffer(CoordinateSystems.NodeVector* h)
+  {
+    long* pointer = (long*) h;
+    long num = (long) *pointer;
+    int num1;
+    if ((ulong) num == 0UL)
+      num1 = 0;
+    else
+      num1 = 1;
+    if ((byte) num1 != (byte) 0)
+    {
+      DestroyStdObject((std.StdListBase*) num);
+      FreeNativeMemory((void*) *(long*) h);
+      int* numPtr = (int*) h;
+      long* numPtr1 = (long*) numPtr;
+      long num2 = 0;
+      *numPtr1 = num2;
+    }
+  }
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  internal static unsafe bool StdIteratorEquals(
+    std70.RevitFileInfoIterator* h,
+    std70.RevitFileInfoIterator* _Right)
+  {
+    return *(long*) h == *(long*) _Right;
+  }
+
+  internal static unsafe std70.RevitFileInfoIterator* StdIteratorAdvance(std70.RevitFileInfoIterator* h)
+  {
+    int* numPtr = (int*) h;
+    long* pointer = (long*) numPtr;
+    long num1 = unchecked ((long) *pointer + 72L);
+    *pointer = num1;
+    return h;
+  }
+
+  internal static unsafe RevitFileInfo* StdIteratorTarget(std70.RevitFileInfoIterator* h) => (RevitFileInfo*) *(long*) h;
+
+  internal static unsafe std70.RevitFileInfoIterator* StdIteratorCopyNext(RevitFileInfoIteratorSource* h, std70.RevitFileInfoIterator* n)
+  {
+    long* pointer = (long*) n;
+    *pointer = (long) AdvanceStdPointer(*(long*) h);
+    return n;
+  }
+
+  internal static unsafe std70.RevitFileInfoIterator* StdIteratorCopy(RevitFileInfoIteratorSource* h, std70.RevitFileInfoIterator* n)
+  {
+    int* numPtr = (int*) n;
+    long* pointer = (long*) numPtr;
+    long num = (long) *(long*) (int*) h;
+    *pointer = num;
+    return n;
+  }
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  internal static unsafe bool StdIteratorEqualsInt(
+    std70.IntIterator* h,
+    std70.IntIterator* _Right)
+  {
+    return *(long*) h == *(long*) _Right;
+  }
+
+  internal static unsafe std70.IntIterator* StdIteratorAdvanceInt(std70.IntIterator* h)
+  {
+    int* numPtr = (int*) h;
+    long* pointer = (long*) numPtr;
+    long num1 = unchecked ((long) *pointer + 4L);
+    *pointer = num1;
+    return h;
+  }
+
+  internal static unsafe int* StdIteratorTargetInt(std70.IntIterator* h) => (int*) *(long*) h;
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  internal static unsafe bool StdIteratorEqualsItem(
+    std70.ProjectBrowserItemIterator* h,
+    std70.ProjectBrowserItemIterator* _Right)
+  {
+    return *(long*) h == *(long*) _Right;
+  }
+
+  internal static unsafe std70.ProjectBrowserItemIterator* StdIteratorAdvanceItem(std70.ProjectBrowserItemIterator* h)
+  {
+    int* numPtr = (int*) h;
+    long* pointer = (long*) numPtr;
+    long num1 = unchecked ((long) *pointer + 8L);
+    *pointer = num1;
+    return h;
+  }
+
+  internal static unsafe ProjectBrowserItemInfo* StdIteratorTargetItem(std70.ProjectBrowserItemIterator* h) => (ProjectBrowserItemInfo*) *(long*) h;
+
+  internal static unsafe std70.ProjectBrowserItemIterator* StdIteratorCopyNextItem(ProjectBrowserItemIteratorSource* h, std70.ProjectBrowserItemIterator* n)
+  {
+    long* pointer = (long*) n;
+    *pointer = (long) AdvanceStdPointer(*(long*) h);
+    return n;
+  }
+
+  internal static unsafe std70.ProjectBrowserItemIterator* StdIteratorCopyItem(ProjectBrowserItemIteratorSource* h, std70.ProjectBrowserItemIterator* n)
+  {
+    int* numPtr = (int*) n;
+    long* pointer = (long*) numPtr;
+    long num = (long) *(long*) (int*) h;
+    *pointer = num;
+    return n;
+  }
+
+  internal static unsafe std70.IntIterator* StdIteratorCopyNextInt(IntIteratorSource* h, std70.IntIterator* n)
+  {
+    long* pointer = (long*) n;
+    *pointer = (long) AdvanceStdPointer(*(long*) h);
+    return n;
+  }
+
+  internal static unsafe std70.IntIterator* StdIteratorCopyInt(IntIteratorSource* h, std70.IntIterator* n)
+  {
+    int* numPtr = (int*) n;
+    long* pointer = (long*) numPtr;
+    long num = (long) *(long*) (int*) h;
+    *pointer = num;
+    return n;
+  }
+
+  internal static unsafe AString* ReturnSameNativeStringArg(AString* _Arg) => _Arg;
+
+  internal static unsafe LinkLoadResult* ReturnSameLinkLoadResultArg(
+    LinkLoadResult* _Arg)
+  {
+    return _Arg;
+  }
+
+  internal static unsafe void DeallocateStdBlock(CoordinateSystems.BlockAllocator* _Al, std.StdBlock* _Ptr) => DestroyStdBlock(_Ptr);
+
+  internal static unsafe double** ReturnSameDoublePointer(double** _Arg) => _Arg;
+
+  internal static unsafe void DeallocateStdNode(CoordinateSystems.NodeAllocator* _Al, std.StdNode* _Ptr) => DestroyStdObject((std.StdListBase*) _Ptr);
+
+  internal static unsafe void DeallocateStdArray(CoordinateSystems.NodeAllocator* _Al, std.StdNode* _Ptr, ulong _Count) => FreeNativeMemory((void*) _Ptr);
+
+  internal static unsafe void DeallocateStdBuffer(
+    CoordinateSystems.BlockAllocator* _Al,
+    std.StdBlock* _Ptr,
+    ulong _Count)
+  {
+    FreeNativeMemory((void*) _Ptr);
+  }
+
+  internal static unsafe std.StdBlock* AllocateStdBuffer(CoordinateSystems.BlockAllocator* _Al, ulong _Count) => (std.StdBlock*) AllocateNativeMemory(_Count, 16UL);
+
+  internal static unsafe void NoOpDestroyAqz(CoordinateSystems.NativeBlock16* h)
+  {
+  }
+
+  internal static unsafe CoordinateSystems.BlockAllocator* CastToAqkAllocator(CoordinateSystems.BlockHolder* h) => (CoordinateSystems.BlockAllocator*) h;
+
+  internal static unsafe std.StdBlock** CastToStdPointerPointer(CoordinateSystems.BlockHolder* h) => (std.StdBlock**) h;
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  internal static unsafe bool StdPointerHasValue(CoordinateSystems.BlockHolder* h)
+  {
+    int num;
+    if (*(long*) h == 0L)
+      num = 0;
+    else
+      num = 1;
+    return num != 0;
+  }
+
+  internal static unsafe CoordinateSystems.NodeAllocator* CastToAqoAllocator(CoordinateSystems.NodeVector* h) => (CoordinateSystems.NodeAllocator*) h;
+
+  internal static unsafe std.StdNode** CastToStdNodePointerPointer(CoordinateSystems.NodeVector* h) => (std.StdNode**) h;
+
+  internal static unsafe std.StdNode* GetStdNodePointer(CoordinateSystems.NodeVector* h) => (std.StdNode*) *(long*) h;
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  internal static unsafe bool StdNodeHasValue(CoordinateSystems.NodeVector* h)
+  {
+    int num;
+    if (*(long*) h == 0L)
+      num = 0;
+    else
+      num = 1;
+    return num != 0;
+  }
+
+  internal static unsafe std70.RevitFileInfoIterator* SetRevitFileInfoIterator(
+    std70.RevitFileInfoIterator* h,
+    RevitFileInfo* _Ptr)
+  {
+    int* numPtr1 = (int*) h;
+    long* numPtr2 = (long*) numPtr1;
+    int* numPtr3 = (int*) _Ptr;
+    long* pointer = (long*) numPtr3;
+    long num = (long) (int*) (void*) pointer;
+    *numPtr2 = num;
+    return h;
+  }
+
+  internal static unsafe std70.IntIterator* SetIntIterator(std70.IntIterator* h, int* _Ptr)
+  {
+    int* numPtr1 = (int*) h;
+    long* numPtr2 = (long*) numPtr1;
+    int* numPtr3 = (int*) _Ptr;
+    long* pointer = (long*) numPtr3;
+    long num = (long) (int*) (void*) pointer;
+    *numPtr2 = num;
+    return h;
+  }
+
+  internal static unsafe void MoveUInt32Block(
+    void* toObj,
+    void* fromObj,
+    ulong count,
+    [MarshalAs(UnmanagedType.U1)] bool flag)
+  {
+    memmove(toObj, fromObj, 4UL * count);
+  }
+
+  internal static unsafe std70.ProjectBrowserItemIterator* SetProjectBrowserItemIterator(
+    std70.ProjectBrowserItemIterator* h,
+    ProjectBrowserItemInfo* _Ptr)
+  {
+    int* numPtr1 = (int*) h;
+    long* numPtr2 = (long*) numPtr1;
+    int* numPtr3 = (int*) _Ptr;
+    long* pointer = (long*) numPtr3;
+    long num = (long) (int*) (void*) pointer;
+    *numPtr2 = num;
+    return h;
+  }
+
+  internal static unsafe LinkedObjectE* GetNativeAno(ProxyLinkHolderE* h) => (LinkedObjectE*) GetLinkTarget((ProxyLink*) h);
+
+  internal static unsafe LinkedObjectF* GetNativeAnq(ProxyLinkHolderF* h) => (LinkedObjectF*) GetLinkTarget((ProxyLink*) h);
+
+  internal static unsafe std.StdListIterator* InitStdIteratorFromNode(
+    std.StdListIterator* h,
+    std.StdListNode* node,
+    std.StdList* list)
+  {
+    long* pointer = (long*) h;
+    *pointer = (long) node;
+    return h;
+  }
+
+  internal static unsafe std.StdListConstIterator* InitStdIteratorFromNodeAlt(std.StdListConstIterator* h, std.StdListNode* node, std.StdList* list)
+  {
+    long* pointer = (long*) h;
+    *pointer = (long) node;
+    return h;
+  }
+
+  internal static unsafe void DeallocateStdNodeAlt(CoordinateSystems.NodeAllocator* _Al, std.StdNode* _Ptr) => DestroyStdNodeValue(_Ptr);
+
+  internal static unsafe CoordinateSystems.BlockSlotBase* ReturnSameApu(CoordinateSystems.BlockSlotBase* _Arg) => _Arg;
+
+  internal static unsafe void DeallocateStdBlockAlt(CoordinateSystems.BlockAllocator* h, std.StdBlock* p) => DestroyStdBlock(p);
+
+  internal static unsafe ARuntimeClass** ReturnSameRuntimeClassPointer(
+    ARuntimeClass** _Arg)
+  {
+    return _Arg;
+  }
+
+  internal static unsafe std.RuntimeClassSlot* SetRuntimeClassPointer(std.RuntimeClassSlot* h, ARuntimeClass** n)
+  {
+    int* numPtr1 = (int*) h;
+    long* numPtr2 = (long*) numPtr1;
+    int* numPtr3 = (int*) n;
+    long* pointer = (long*) numPtr3;
+    long num = (long) (int*) (void*) pointer;
+    *numPtr2 = num;
+    return h;
+  }
+
+  internal static unsafe std.IteratorState* ReturnSameStdListIterator(std.IteratorState* h) => h;
+
+  internal static unsafe void DeallocateStdNodeSimple(CoordinateSystems.NodeAllocator* h, std.StdNode* p) => DestroyStdObject((std.StdListBase*) p);
+
+  internal static unsafe std.StdNode* AllocateStdNodes(CoordinateSystems.NodeAllocator* _Al, ulong _Count) => (std.StdNode*) AllocateNativeMemory(_Count, 16UL);
+
+  internal static unsafe std.CompressedPairFirst* CastToStdAsa(std.CompressedPair* h) => (std.CompressedPairFirst*) h;
+
+  internal static unsafe CompressedPairSecond* CastToArr(std.CompressedPair* h) => (CompressedPairSecond*) h;
+
+  internal static unsafe std.StdBlock** CastToStdPointerArray(CoordinateSystems.BlockHolder* h) => (std.StdBlock**) h;
+
+  internal static unsafe void DeallocateRawBlock(CoordinateSystems.BlockAllocator* h, void* p, ulong count) => FreeNativeMemory(p);
+
+  internal static unsafe std.StdBlock* AllocateStdObjects(CoordinateSystems.BlockAllocator* h, ulong nObjects) => (std.StdBlock*) AllocateNativeMemory(nObjects, 16UL);
+
+  internal static unsafe std.StdBoundIterator* SetStdBoundList(std.StdBoundIterator* h, std.StdListNode* _Pnode, std.StdList* _Plist)
+  {
+    long* numPtr2 = (long*) h;
+    *numPtr2 = (long) _Pnode;
+    return h;
+  }
+
+  internal static unsafe std.StdList* CastToStdList(std.StdListBase* h) => (std.StdList*) h;
+
+  internal static unsafe std.StdNode** CastToStdNodeArray(CoordinateSystems.NodeVector* h) => (std.StdNode**) h;
+
+  internal static unsafe void DeallocateRawNodes(CoordinateSystems.NodeAllocator* h, void* p, ulong count) => FreeNativeMemory(p);
+
+  internal static unsafe void* DeleteStdNode(std.StdNode* h, uint flags)
+  {
+    DestroyStdObject((std.StdListBase*) h);
+    if ((flags & 1U) != 0U)
+      delete((void*) h, 16UL);
+    return (void*) h;
+  }
+
+  internal static unsafe void ReleaseStdNode(std.StdNode* h) => DestroyStdObject((std.StdListBase*) h);
+
+  internal static unsafe void DeallocateStdNodeFinal(CoordinateSystems.NodeAllocator* h, std.StdNode* p) => DestroyStdNodeValue(p);
+
+  internal static unsafe std.StdListIterator* ReturnSameStdIterator(std.StdListIterator* _Arg) => _Arg;
+
+  internal static unsafe bool* ReturnSameBoolPointer(bool* _Arg) => _Arg;
+
+  internal static unsafe ARuntimeClass** CastToRuntimeClassPointer(
+    std.RuntimeClassValue* _Val)
+  {
+    return (ARuntimeClass**) _Val;
+  }
+}

@@ -1,0 +1,15 @@
+using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
+
+#pragma warning disable CS1591, CS1573, CS0465, CS0649, CS8019, CS1570, CS1584, CS1658, CS0105, CS0436
+
+namespace XYZUtils
+{
+    [StructLayout(LayoutKind.Sequential, Size = 24)]
+    [NativeCppClass]
+    [UnsafeValueType]
+    internal struct XYZ
+    {
+        private double _payload;
+    }
+}
