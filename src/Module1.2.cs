@@ -147,8 +147,8 @@ internal partial class Module1
 
     internal static unsafe std.aqp* AllocateNodes(CoordinateSystems.aqo* allocator, ulong nObjects)
     {
-        // Passes nObjects and 16 to gml and returns the result as std.aqp*.
-        return (std.aqp*)gml(nObjects, 16ul);
+        // Passes nObjects and 16 to AllocateNativeMemory and returns the result as std.aqp*.
+        return (std.aqp*)AllocateNativeMemory(nObjects, 16ul);
     }
 
     internal static unsafe AString* CastToStringValue(std.asv* _Val)

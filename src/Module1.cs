@@ -175,7 +175,7 @@ internal partial class Module1
     _api_proxytype_tag_enum tag)
   {
     int* numPtr = (int*) nativeObj;
-    managedObj = (Autodesk.Revit.Proxy.UI.UIThemeProxy) *numPtr;
+    managedObj = (Autodesk.Revit.Proxy.UI.UIThemeProxy)(*numPtr);
   }
 
   internal static unsafe void WriteNativeBool(
@@ -262,7 +262,7 @@ internal partial class Module1
     _api_proxytype_tag_enum tag)
   {
     int* numPtr = (int*) nativeObj;
-    managedObj = (Autodesk.Revit.Proxy.UI.DockPositionProxy) *numPtr;
+    managedObj = (Autodesk.Revit.Proxy.UI.DockPositionProxy)(*numPtr);
   }
 
   internal static unsafe void WriteDockPositionEnum(
@@ -338,7 +338,7 @@ internal partial class Module1
     _api_proxytype_tag_enum tag)
   {
     int* numPtr = (int*) nativeObj;
-    managedObj = (Autodesk.Revit.Proxy.UI.DoubleClickActionProxy) *numPtr;
+    managedObj = (Autodesk.Revit.Proxy.UI.DoubleClickActionProxy)(*numPtr);
   }
 
   internal static unsafe void WriteDoubleClickActionEnum(
@@ -471,7 +471,7 @@ internal partial class Module1
     _api_proxytype_tag_enum tag)
   {
     int* numPtr = (int*) nativeObj;
-    managedObj = (Autodesk.Revit.Proxy.UI.ThemeTypeProxy) *numPtr;
+    managedObj = (Autodesk.Revit.Proxy.UI.ThemeTypeProxy)(*numPtr);
   }
 
   internal static unsafe std.NativeBuffer64* ReturnSameStdPointer(std.NativeBuffer64* _Arg) => _Arg;
@@ -490,13 +490,13 @@ internal partial class Module1
   }
 
   internal static unsafe IParamDefExternalButtonUIProvider* GetParamDefButtonUIProvider(
-    ParamDefButtonUIProviderLink* h)
+    IParamDefExternalButtonUIProviderWeakPointer* h)
   {
     return (IParamDefExternalButtonUIProvider*) GetLinkTarget((ProxyLink*) h);
   }
 
-  internal static unsafe ParamDefButtonUIProviderLink* SetParamDefButtonUIProvider(
-    ParamDefButtonUIProviderLink* h,
+  internal static unsafe IParamDefExternalButtonUIProviderWeakPointer* SetParamDefButtonUIProvider(
+    IParamDefExternalButtonUIProviderWeakPointer* h,
     IParamDefExternalButtonUIProvider* ptr)
   {
     ReferenceableClass* number;
@@ -512,13 +512,13 @@ internal partial class Module1
   }
 
   internal static unsafe ExternalCommandsData* GetExternalCommandsData(
-    ExternalCommandsDataLink* h)
+    ExternalCommandsDataWeakPointer* h)
   {
     return (ExternalCommandsData*) GetLinkTarget((ProxyLink*) h);
   }
 
-  internal static unsafe ExternalCommandsDataLink* SetExternalCommandsData(
-    ExternalCommandsDataLink* h,
+  internal static unsafe ExternalCommandsDataWeakPointer* SetExternalCommandsData(
+    ExternalCommandsDataWeakPointer* h,
     ExternalCommandsData* ptr)
   {
     ReferenceableClass* number;
@@ -656,7 +656,7 @@ internal partial class Module1
   {
   }
 
-  internal static unsafe void* DeleteNativeAkc(ProxyLinkHolderA* h, uint flags)
+  internal static unsafe void* DeleteNativeAkc(ProjectBrowserItemInfoWeakPointer* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -664,7 +664,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAkb(ProxyLinkHolderB* h, uint flags)
+  internal static unsafe void* DeleteNativeAkb(ParamDefExternalButtonUIProviderRegistryWeakPointer* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -672,7 +672,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAjx(ProxyLinkHolderC* h, uint flags)
+  internal static unsafe void* DeleteNativeAjx(ItemDataWeakPointer* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -680,7 +680,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAjw(ParamDefButtonUIProviderLink* h, uint flags)
+  internal static unsafe void* DeleteNativeAjw(IParamDefExternalButtonUIProviderWeakPointer* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -688,7 +688,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAjt(ExternalCommandsDataLink* h, uint flags)
+  internal static unsafe void* DeleteNativeAjt(ExternalCommandsDataWeakPointer* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -696,7 +696,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAjs(ProxyLinkHolderD* h, uint flags)
+  internal static unsafe void* DeleteNativeAjs(DoubleClickOptionsWeakPointer* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -752,32 +752,32 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void ReleaseNativeAkc(ProxyLinkHolderA* h)
+  internal static unsafe void ReleaseNativeAkc(ProjectBrowserItemInfoWeakPointer* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAkb(ProxyLinkHolderB* h)
+  internal static unsafe void ReleaseNativeAkb(ParamDefExternalButtonUIProviderRegistryWeakPointer* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAjx(ProxyLinkHolderC* h)
+  internal static unsafe void ReleaseNativeAjx(ItemDataWeakPointer* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAjw(ParamDefButtonUIProviderLink* h)
+  internal static unsafe void ReleaseNativeAjw(IParamDefExternalButtonUIProviderWeakPointer* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAjt(ExternalCommandsDataLink* h)
+  internal static unsafe void ReleaseNativeAjt(ExternalCommandsDataWeakPointer* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAjs(ProxyLinkHolderD* h)
+  internal static unsafe void ReleaseNativeAjs(DoubleClickOptionsWeakPointer* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
@@ -1211,5 +1211,217 @@ internal partial class Module1
     std.RuntimeClassValue* _Val)
   {
     return (ARuntimeClass**) _Val;
+  }
+
+  internal static unsafe void DestroyNativeHandle(NativeHandle* h)
+  {
+    GCHandle gcHandle = GCHandle.FromIntPtr(new IntPtr(*(long*) h));
+    gcHandle.Free();
+    *(long*) h = 0L;
+  }
+
+  internal static unsafe void ConvertNativeToGuid(GUIDvalue* nativeObj, ref Guid managedObj)
+  {
+    managedObj = *(Guid*) nativeObj;
+  }
+
+  internal static unsafe void ConvertGuidToNative(
+    ref Guid managedObj,
+    GUIDvalue* nativeObj,
+    ManagedProxyToNativeParameter convParam)
+  {
+    *(Guid*) nativeObj = managedObj;
+  }
+
+  internal static unsafe void ConvertNativeToDockablePaneIdProxy(
+    DockablePaneId* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.DockablePaneIdProxy managedObj)
+  {
+    managedObj = nativeObj == null ? (Autodesk.Revit.Proxy.UI.DockablePaneIdProxy) null : new Autodesk.Revit.Proxy.UI.DockablePaneIdProxy(*(Guid*) nativeObj);
+  }
+
+  internal static unsafe void ConvertDockablePaneIdProxyToNative(
+    Autodesk.Revit.Proxy.UI.DockablePaneIdProxy managedObj,
+    DockablePaneId* nativeObj,
+    ManagedProxyToNativeParameter convParam)
+  {
+    *(Guid*) nativeObj = managedObj.Guid;
+  }
+
+  internal static unsafe void ConvertElementIdProxyToNative(
+    Autodesk.Revit.Proxy.DB.ElementIdProxy managedObj,
+    ElementId* nativeObj,
+    ManagedProxyToNativeParameter convParam)
+  {
+    *(long*) nativeObj = managedObj.Value;
+  }
+
+  internal static unsafe void ConvertNativeToDocumentProxy(
+    ADocument* nativeObj,
+    ref Autodesk.Revit.Proxy.DB.DocumentProxy managedObj)
+  {
+    managedObj = nativeObj == null ? (Autodesk.Revit.Proxy.DB.DocumentProxy) null : new Autodesk.Revit.Proxy.DB.DocumentProxy(nativeObj);
+  }
+
+  internal static unsafe void ConvertDocumentProxyToNative(
+    Autodesk.Revit.Proxy.DB.DocumentProxy managedObj,
+    ADocument** nativeObj,
+    ManagedProxyToNativeParameter convParam)
+  {
+    *nativeObj = managedObj == null ? (ADocument*) null : managedObj.getNativeObjectAsDocument();
+  }
+
+  internal static unsafe void ConvertNativeToUpdaterIdProxy(
+    UpdaterId* nativeObj,
+    ref Autodesk.Revit.Proxy.DB.UpdaterIdProxy managedObj)
+  {
+    managedObj = nativeObj == null ? (Autodesk.Revit.Proxy.DB.UpdaterIdProxy) null : new Autodesk.Revit.Proxy.DB.UpdaterIdProxy(nativeObj);
+  }
+
+  internal static unsafe void ConvertUpdaterIdProxyToNative(
+    Autodesk.Revit.Proxy.DB.UpdaterIdProxy managedObj,
+    UpdaterId** nativeObj,
+    ManagedProxyToNativeParameter convParam)
+  {
+    *nativeObj = managedObj == null ? (UpdaterId*) null : managedObj.getNativeObjectAsUpdaterId();
+  }
+
+  internal static unsafe void ConvertNativeToRectangleProxy(
+    ScreenRectangle* nativeObj,
+    ref Autodesk.Revit.Proxy.DB.RectangleProxy managedObj)
+  {
+    managedObj = nativeObj == null ? (Autodesk.Revit.Proxy.DB.RectangleProxy) null : new Autodesk.Revit.Proxy.DB.RectangleProxy(nativeObj);
+  }
+
+  internal static unsafe void ConvertRectangleProxyToNative(
+    Autodesk.Revit.Proxy.DB.RectangleProxy managedObj,
+    ScreenRectangle** nativeObj,
+    ManagedProxyToNativeParameter convParam)
+  {
+    *nativeObj = managedObj == null ? (ScreenRectangle*) null : managedObj.getNativeObjectAsScreenRectangle();
+  }
+
+  internal static unsafe void ConvertLinkLoadResultProxyToNative(
+    Autodesk.Revit.Proxy.DB.LinkLoadResultProxy managedObj,
+    LinkLoadResult** nativeObj,
+    ManagedProxyToNativeParameter convParam)
+  {
+    *nativeObj = managedObj == null ? (LinkLoadResult*) null : managedObj.getNativeObjectAsLinkLoadResult();
+  }
+
+  internal static unsafe void ConvertDockablePaneStateProxyToNative(
+    Autodesk.Revit.Proxy.UI.DockablePaneStateProxy managedObj,
+    DockablePaneState** nativeObj,
+    ManagedProxyToNativeParameter convParam)
+  {
+    *nativeObj = managedObj == null ? (DockablePaneState*) null : managedObj.getNativeObjectAsDockablePaneState();
+  }
+
+  internal static unsafe void ConvertDockablePaneProxyToNative(
+    Autodesk.Revit.Proxy.UI.DockablePaneProxy managedObj,
+    DockablePane** nativeObj,
+    ManagedProxyToNativeParameter convParam)
+  {
+    *nativeObj = managedObj == null ? (DockablePane*) null : managedObj.getNativeObjectAsDockablePane();
+  }
+
+  internal static unsafe void ConvertContextMenuProxyToNative(
+    Autodesk.Revit.Proxy.UI.ContextMenuProxy managedObj,
+    ContextMenu** nativeObj,
+    ManagedProxyToNativeParameter convParam)
+  {
+    *nativeObj = managedObj == null ? (ContextMenu*) null : managedObj.getNativeObjectAsContextMenu();
+  }
+
+  internal static unsafe void ConvertMenuItemProxyToNative(
+    Autodesk.Revit.Proxy.UI.MenuItemProxy managedObj,
+    MenuItem** nativeObj,
+    ManagedProxyToNativeParameter convParam)
+  {
+    *nativeObj = managedObj == null ? (MenuItem*) null : managedObj.getNativeObjectAsMenuItem();
+  }
+
+  internal static unsafe void ConvertNativeToDoubleClickOptionsProxy(
+    DoubleClickOptions* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.DoubleClickOptionsProxy managedObj)
+  {
+    managedObj = nativeObj == null ? (Autodesk.Revit.Proxy.UI.DoubleClickOptionsProxy) null : new Autodesk.Revit.Proxy.UI.DoubleClickOptionsProxy(nativeObj, false);
+  }
+
+  internal static unsafe void ConvertNativeToProjectBrowserOptionsProxy(
+    ProjectBrowserOptions* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.ProjectBrowserOptionsProxy managedObj)
+  {
+    managedObj = nativeObj == null ? (Autodesk.Revit.Proxy.UI.ProjectBrowserOptionsProxy) null : new Autodesk.Revit.Proxy.UI.ProjectBrowserOptionsProxy(nativeObj, false);
+  }
+
+  internal static unsafe void ConvertNativeToProjectBrowserItemInfoProxy(
+    ProjectBrowserItemInfo* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.ProjectBrowserItemInfoProxy managedObj)
+  {
+    if (nativeObj == null)
+    {
+      managedObj = (Autodesk.Revit.Proxy.UI.ProjectBrowserItemInfoProxy) null;
+    }
+    else
+    {
+      // The proxy only owns: it gets a copy of the host's object.
+      ProjectBrowserItemInfo* copy = (ProjectBrowserItemInfo*) @new(8UL);
+      memmove((void*) copy, (void*) nativeObj, 8UL);
+      managedObj = new Autodesk.Revit.Proxy.UI.ProjectBrowserItemInfoProxy(copy);
+    }
+  }
+
+  internal static unsafe void ConvertNativeToRevitFileInfoProxy(
+    RevitFileInfo* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.RevitFileInfoProxy managedObj)
+  {
+    if (nativeObj == null)
+    {
+      managedObj = (Autodesk.Revit.Proxy.UI.RevitFileInfoProxy) null;
+    }
+    else
+    {
+      // The proxy only owns: it gets a copy of the host's object.
+      RevitFileInfo* copy = (RevitFileInfo*) @new(72UL);
+      CopyRevitFileInfo(copy, nativeObj);
+      managedObj = new Autodesk.Revit.Proxy.UI.RevitFileInfoProxy(copy);
+    }
+  }
+
+  internal static unsafe void ConvertContextMenuCreatorProxyToNative(
+    Autodesk.Revit.Proxy.UI.IContextMenuCreatorBase managedObj,
+    IContextMenuCreator** nativeObj,
+    ManagedProxyToNativeParameter convParam)
+  {
+    if (managedObj == null)
+      *nativeObj = (IContextMenuCreator*) null;
+    else if (managedObj is Autodesk.Revit.Proxy.UI.IContextMenuCreatorNativeWrapper wrapper)
+      *nativeObj = wrapper.getNativeObjectAsIContextMenuCreator();
+    else
+      *nativeObj = (IContextMenuCreator*) Autodesk.Revit.Proxy.MapOfBridgeCreators.find(typeof (Autodesk.Revit.Proxy.UI.IContextMenuCreatorBase)).createBridge(managedObj);
+  }
+
+  internal static unsafe void ConvertParamDefButtonUIProviderToNative(
+    Autodesk.Revit.Proxy.UI.IParamDefExternalButtonUIProviderBase managedObj,
+    IParamDefExternalButtonUIProvider** nativeObj,
+    ManagedProxyToNativeParameter convParam)
+  {
+    if (managedObj == null)
+      *nativeObj = (IParamDefExternalButtonUIProvider*) null;
+    else if (managedObj is Autodesk.Revit.Proxy.UI.IParamDefExternalButtonUIProviderNativeWrapper wrapper)
+      *nativeObj = wrapper.getNativeObjectAsIParamDefExternalButtonUIProvider();
+    else
+      *nativeObj = (IParamDefExternalButtonUIProvider*) Autodesk.Revit.Proxy.MapOfBridgeCreators.find(typeof (Autodesk.Revit.Proxy.UI.IParamDefExternalButtonUIProviderBase)).createBridge(managedObj);
+  }
+
+  internal static unsafe void ConvertNativeToParamDefButtonUIProvider(
+    IParamDefExternalButtonUIProvider* nativeObj,
+    ref Autodesk.Revit.Proxy.UI.IParamDefExternalButtonUIProviderBase managedObj)
+  {
+    if (nativeObj == null)
+      managedObj = (Autodesk.Revit.Proxy.UI.IParamDefExternalButtonUIProviderBase) null;
+    else
+      managedObj = Autodesk.Revit.Proxy.UI.IParamDefExternalButtonUIProviderBridge.getManagedObject(nativeObj) ?? new Autodesk.Revit.Proxy.UI.IParamDefExternalButtonUIProviderNativeWrapper(nativeObj, false);
   }
 }

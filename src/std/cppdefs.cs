@@ -40,6 +40,19 @@ namespace Autodesk.Revit.Proxy.UI
         /// </summary>
         unsafe protected AToastNotification* m_pOwnedObject;
 
+        unsafe internal AToastNotificationProxy(AToastNotification* pObject, [MarshalAs(UnmanagedType.U1)] bool owned)
+        {
+            m_wpRefObject = new ToastNotificationHandle();
+            if (owned)
+            {
+                m_pOwnedObject = pObject;
+            }
+            else
+            {
+                m_wpRefObject.assign(pObject);
+            }
+        }
+
         /// <summary>
         /// Deterministic path: frees the owned object and then suppresses finalization.
         /// </summary>
@@ -49,15 +62,16 @@ namespace Autodesk.Revit.Proxy.UI
             System.GC.SuppressFinalize(this);
         }
 
-        private void Finalize()
+        ~AToastNotificationProxy()
         {
             ReleaseUnmanagedResources(false);
         }
 
         /// <summary>
-        /// Release depends on the caller. During Dispose, the object is destroyed with gde and
-        /// freed as a 72-byte block. On the finalizer path, it is handed to the hospice from gdd
-        /// when gmi() is non-null; otherwise it is freed directly, but only if gmh() is true. The
+        /// Release depends on the caller. During Dispose, the object is destroyed with
+        /// destroyAToastNotification and freed as a 72-byte block. On the finalizer path, it is handed
+        /// to the hospice from getDiscardedObjectsHospice when getMasterDataForThisDomain() is
+        /// non-null; otherwise it is freed directly, but only if isWaitingPeriodForRestart() is true. The
         /// field is cleared in every case, so a second call does nothing.
         /// </summary>
         virtual unsafe internal void ReleaseUnmanagedResources([MarshalAs(UnmanagedType.U1)] bool disposing)
@@ -69,21 +83,21 @@ namespace Autodesk.Revit.Proxy.UI
                 if (disposing)
                 {
                     toDelete = m_pOwnedObject;
-                    Module1.gde(toDelete);
+                    Module1.destroyAToastNotification(toDelete);
                     Module1.delete(toDelete, 72);
                 }
-                else if (Module1.gmi() != null)
+                else if (Module1.getMasterDataForThisDomain() != null)
                 {
-                    DiscardedObjectsHospice* hospice = Module1.gdd(Module1.gmi());
+                    DiscardedObjectsHospice* hospice = Module1.getDiscardedObjectsHospice(Module1.getMasterDataForThisDomain());
                     toAdd = m_pOwnedObject;
-                    Module1.ffz(hospice, toAdd);
+                    Module1.addObjectForLaterDeletion(hospice, toAdd);
                 }
-                else if (Module1.gmh())
+                else if (Module1.isWaitingPeriodForRestart())
                 {
                     toDelete = m_pOwnedObject;
                     if (toDelete != null)
                     {
-                        Module1.gde(toDelete);
+                        Module1.destroyAToastNotification(toDelete);
                         Module1.delete(toDelete, 72);
                     }
                 }
@@ -175,7 +189,7 @@ namespace Autodesk.Revit
 {
     class ToastNotificationHandle : IDisposable
     {
-        unsafe private ajm* m_weakPtr;
+        unsafe private ToastNotificationLink* m_weakPtr;
 
         unsafe internal ToastNotificationHandle()
         {
@@ -187,7 +201,7 @@ namespace Autodesk.Revit
             deleteWeakPointer();
         }
 
-        private void Finalize()
+        ~ToastNotificationHandle()
         {
             deleteWeakPointer();
         }
@@ -195,12 +209,12 @@ namespace Autodesk.Revit
         unsafe internal void assign(AToastNotification* pObject)
         {
             deleteWeakPointer();
-            ajm* pWeakPtr;
-            pWeakPtr = (ajm*)Module1.@new(8);
+            ToastNotificationLink* pWeakPtr;
+            pWeakPtr = (ToastNotificationLink*)Module1.@new(8);
             {
                 bool completed;
                 completed = false;
-                ajm* returnValue;
+                ToastNotificationLink* returnValue;
                 try
                 {
                     if (pWeakPtr != null)
@@ -208,14 +222,15 @@ namespace Autodesk.Revit
                         ReferenceableClass* convertedInput;
                         if (pObject != null)
                         {
-                            // A null object skips gfb, and null is passed on to gfc.
-                            convertedInput = Module1.gfb((ReferenceableClass*)pObject);
+                            // A null object skips getReferenceableClass, and null is passed on to
+                            // constructProxyLink.
+                            convertedInput = Module1.getReferenceableClass((ReferenceableClass*)pObject);
                         }
                         else
                         {
                             convertedInput = null;
                         }
-                        Module1.gfc((ProxyLink*)pWeakPtr, convertedInput);
+                        Module1.constructProxyLink((ProxyLink*)pWeakPtr, convertedInput);
                         returnValue = pWeakPtr;
                         completed = true;
                     }
@@ -238,14 +253,21 @@ namespace Autodesk.Revit
 
         unsafe internal AToastNotification* getValidPtr()
         {
-            // Checks the link, resolves it with gex to the native object, then checks that result,
-            // so a dead link or object is reported rather than returned.
+            // Checks the link, resolves it with getObjectDangerous to the native object, then checks
+            // that result, so a dead link or object is reported rather than returned.
             Module1.validateManagedInstance(m_weakPtr);
             AToastNotification* basePtr;
-            basePtr = (AToastNotification*)Module1.gex((ProxyLink*)m_weakPtr);
+            basePtr = (AToastNotification*)Module1.getObjectDangerous((ProxyLink*)m_weakPtr);
             Module1.validateNativeInstance(basePtr);
             GC.KeepAlive(this);
             return basePtr;
+        }
+
+        unsafe internal bool isValid()
+        {
+            bool isValid = m_weakPtr != null && Module1.getObjectDangerous((ProxyLink*)m_weakPtr) != null;
+            GC.KeepAlive(this);
+            return isValid;
         }
 
         unsafe private void deleteWeakPointer()
@@ -254,7 +276,7 @@ namespace Autodesk.Revit
             // never deleted twice.
             try
             {
-                ajm* pLink;
+                ToastNotificationLink* pLink;
                 pLink = m_weakPtr;
                 if (pLink != null)
                 {
@@ -292,21 +314,30 @@ namespace Autodesk.Revit
 
 namespace Autodesk.Revit
 {
-    class WebServicesBaseUIHandle : IDisposable
+    class AdWebServicesBaseUIWeakReference : IDisposable
     {
         /// <summary>
         /// Link to the native web-services object; it is null once deleted.
         /// </summary>
-        unsafe private ajn* m_weakPtr;
+        unsafe private WebServicesBaseUILink* m_weakPtr;
 
         private void MyDestructor()
         {
             deleteWeakPointer();
         }
 
-        private void Finalize()
+        ~AdWebServicesBaseUIWeakReference()
         {
             deleteWeakPointer();
+        }
+
+        unsafe internal void assign(AdWebServicesBaseUI* pObject)
+        {
+            deleteWeakPointer();
+            WebServicesBaseUILink* pWeakPtr = (WebServicesBaseUILink*)Module1.@new(8);
+            ReferenceableClass* convertedInput = pObject != null ? Module1.getReferenceableClass((ReferenceableClass*)pObject) : null;
+            Module1.constructProxyLink((ProxyLink*)pWeakPtr, convertedInput);
+            m_weakPtr = pWeakPtr;
         }
 
         unsafe internal AdWebServicesBaseUI* getValidPtr()
@@ -315,10 +346,17 @@ namespace Autodesk.Revit
             // treated as AdWebServicesBaseUI.
             Module1.validateManagedInstance(m_weakPtr);
             AdWebServicesBaseUI* basePtr;
-            basePtr = (AdWebServicesBaseUI*)Module1.gex((ProxyLink*)m_weakPtr);
+            basePtr = (AdWebServicesBaseUI*)Module1.getObjectDangerous((ProxyLink*)m_weakPtr);
             Module1.validateNativeInstance(basePtr);
             GC.KeepAlive(this);
             return basePtr;
+        }
+
+        unsafe internal bool isValid()
+        {
+            bool isValid = m_weakPtr != null && Module1.getObjectDangerous((ProxyLink*)m_weakPtr) != null;
+            GC.KeepAlive(this);
+            return isValid;
         }
 
         unsafe private void deleteWeakPointer()
@@ -327,7 +365,7 @@ namespace Autodesk.Revit
             // second call deletes nothing.
             try
             {
-                ajn* pLink;
+                WebServicesBaseUILink* pLink;
                 pLink = m_weakPtr;
                 if (pLink != null)
                 {

@@ -58,6 +58,35 @@ namespace Autodesk.Revit
             Dispose(false);
         }
         #endregion // Disposal methods
+
+        #region ValidPtr methods
+
+        internal void assign(DoubleClickOptions* pObject)
+        {
+            deleteWeakPointer();
+            DoubleClickOptionsWeakPointer* pNewLink = (DoubleClickOptionsWeakPointer*)Module1.@new(8ul);
+            ReferenceableClass* pBaseObject = null != pObject ? Module1.getReferenceableClass((ReferenceableClass*)pObject) : null;
+            Module1.constructProxyLink((ProxyLink*)pNewLink, pBaseObject);
+            m_weakPtr = pNewLink;
+        }
+
+        internal bool isValid()
+        {
+            bool retval = null != m_weakPtr && null != Module1.getLinkedObject((ProxyLink*)m_weakPtr);
+            GC.KeepAlive(this);
+            return retval;
+        }
+
+        internal DoubleClickOptions* getValidPtr()
+        {
+            Module1.validateManagedInstance(m_weakPtr);
+            DoubleClickOptions* retval = (DoubleClickOptions*)(Module1.getLinkedObject((ProxyLink*)m_weakPtr));
+            Module1.validateNativeInstance(retval);
+            GC.KeepAlive(this);
+            return retval;
+        }
+
+        #endregion
         #endregion
     }
 }

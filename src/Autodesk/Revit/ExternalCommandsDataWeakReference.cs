@@ -47,6 +47,22 @@ namespace Autodesk.Revit
 
         #region ValidPtr methods
 
+        internal void assign(ExternalCommandsData* pObject)
+        {
+            deleteWeakPointer();
+            ExternalCommandsDataWeakPointer* pNewLink = (ExternalCommandsDataWeakPointer*)Module1.@new(8ul);
+            ReferenceableClass* pBaseObject = null != pObject ? Module1.getReferenceableClass((ReferenceableClass*)pObject) : null;
+            Module1.constructProxyLink((ProxyLink*)pNewLink, pBaseObject);
+            m_weakPtr = pNewLink;
+        }
+
+        internal bool isValid()
+        {
+            bool retval = null != m_weakPtr && null != Module1.getLinkedObject((ProxyLink*)m_weakPtr);
+            GC.KeepAlive(this);
+            return retval;
+        }
+
         internal ExternalCommandsData* getValidPtr()
         {
             Module1.validateManagedInstance(m_weakPtr);

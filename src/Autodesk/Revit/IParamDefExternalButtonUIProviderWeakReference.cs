@@ -47,6 +47,15 @@ namespace Autodesk.Revit
 
         #region ValidPtr methods
 
+        internal void assign(IParamDefExternalButtonUIProvider* pObject)
+        {
+            deleteWeakPointer();
+            IParamDefExternalButtonUIProviderWeakPointer* pNewLink = (IParamDefExternalButtonUIProviderWeakPointer*)Module1.@new(8ul);
+            ReferenceableClass* pBaseObject = null != pObject ? Module1.getReferenceableClass((ReferenceableClass*)pObject) : null;
+            Module1.constructProxyLink((ProxyLink*)pNewLink, pBaseObject);
+            m_weakPtr = pNewLink;
+        }
+
         internal IParamDefExternalButtonUIProvider* getValidPtr()
         {
             Module1.validateManagedInstance(m_weakPtr);

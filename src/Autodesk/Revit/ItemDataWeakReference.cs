@@ -62,6 +62,35 @@ namespace Autodesk.Revit
             Dispose(false);
         }
         #endregion // Disposal methods
+
+        #region ValidPtr methods
+
+        internal void assign(ItemData* pObject)
+        {
+            deleteWeakPointer();
+            ItemDataWeakPointer* pNewLink = (ItemDataWeakPointer*)Module1.@new(8ul);
+            ReferenceableClass* pBaseObject = null != pObject ? Module1.getReferenceableClass((ReferenceableClass*)pObject) : null;
+            Module1.constructProxyLink((ProxyLink*)pNewLink, pBaseObject);
+            m_weakPtr = pNewLink;
+        }
+
+        internal bool isValid()
+        {
+            bool retval = null != m_weakPtr && null != Module1.getLinkedObject((ProxyLink*)m_weakPtr);
+            GC.KeepAlive(this);
+            return retval;
+        }
+
+        internal ItemData* getValidPtr()
+        {
+            Module1.validateManagedInstance(m_weakPtr);
+            ItemData* retval = (ItemData*)(Module1.getLinkedObject((ProxyLink*)m_weakPtr));
+            Module1.validateNativeInstance(retval);
+            GC.KeepAlive(this);
+            return retval;
+        }
+
+        #endregion
         #endregion
     }
 }

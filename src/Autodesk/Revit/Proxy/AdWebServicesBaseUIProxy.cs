@@ -29,6 +29,42 @@ internal unsafe partial class AdWebServicesBaseUIProxy : IDisposable
     protected AdWebServicesBaseUI* m_pOwnedObject;
     #region Methods
 
+    internal AdWebServicesBaseUIProxy( IntPtr pObject, bool owned )
+    {
+        m_wpRefObject = new AdWebServicesBaseUIWeakReference();
+        if (owned)
+            m_pOwnedObject = (AdWebServicesBaseUI*)pObject.ToPointer();
+        else
+            m_wpRefObject.assign( (AdWebServicesBaseUI*)pObject.ToPointer() );
+    }
+
+    internal virtual void ReleaseUnmanagedResources( bool disposing )
+    {
+        {AdWebServicesBaseUI* pInstance = m_pOwnedObject;
+        if (pInstance != null)
+        {
+            if (disposing)
+            {
+                AdWebServicesBaseUI* pToDelete = pInstance;
+                Module1.destroyAdWebServicesBaseUI(pToDelete);
+                Module1.delete( (void*)pToDelete, 8ul );
+            }
+            else if (Module1.GetInstanceForProcessAndAppDomain() != null)
+                Module1.addObjectForLaterDeletion( Module1.getHospice( Module1.GetInstanceForProcessAndAppDomain() ), m_pOwnedObject );
+            else if (Module1.ProxySystemIsShuttingDown())
+            {
+                AdWebServicesBaseUI* pToDelete = m_pOwnedObject;
+                if (pToDelete != null)
+                {
+                    Module1.destroyAdWebServicesBaseUI(pToDelete);
+                    Module1.delete( (void*)pToDelete, 8ul );
+                }
+            }
+
+            m_pOwnedObject = null;
+        }}
+    }
+
     ~AdWebServicesBaseUIProxy()
     {
         Dispose( false );

@@ -33,6 +33,39 @@ internal unsafe partial class IContextMenuCreatorNativeWrapper : IContextMenuCre
 
     #region Methods
 
+    internal IContextMenuCreatorNativeWrapper( IContextMenuCreator* pObject, bool owned )
+    {
+        m_wpRefObject = new ContextMenuCreatorWeakReference();
+        if (owned)
+            m_pOwnedObject = pObject;
+        else
+            m_wpRefObject.assign( pObject );
+    }
+
+    internal virtual void ReleaseUnmanagedResources( bool disposing )
+    {
+        {IContextMenuCreator* pInstance = m_pOwnedObject;
+        if (pInstance != null)
+        {
+            if (disposing)
+                Module1.deleteContextMenuCreator( pInstance );
+            else if (Module1.GetInstanceForProcessAndAppDomain() != null)
+                Module1.addObjectForLaterDeletion( Module1.getHospice( Module1.GetInstanceForProcessAndAppDomain() ), m_pOwnedObject );
+            else if (Module1.ProxySystemIsShuttingDown())
+                Module1.deleteContextMenuCreator( m_pOwnedObject );
+
+            m_pOwnedObject = null;
+        }}
+    }
+
+    public void BuildContextMenu( ContextMenuProxy menu )
+    {
+        ContextMenu* pMenu = null;
+        Module1.WriteContextMenu( ref menu, &pMenu, default, default );
+        Module1.BuildContextMenu( getValidObject(), pMenu );
+        GC.KeepAlive( this );
+    }
+
     ~IContextMenuCreatorNativeWrapper()
     {
         Dispose( false );
@@ -110,6 +143,11 @@ internal class IContextMenuCreatorBridgeCreator : InterfaceBridgeCreator
     private IContextMenuCreatorBridgeCreator() {
         MapOfBridgeCreators.add( typeof(IContextMenuCreatorBase), this );
     }
+
+    internal override unsafe void* createBridge( ProxyInterfaceBase managedObject )
+    {
+        return IContextMenuCreatorBridge.create( (IContextMenuCreatorBase)managedObject );
+    }
 };
 }
 
@@ -119,6 +157,15 @@ namespace Autodesk.Revit
 
 internal unsafe class ContextMenuCreatorWeakReference : IDisposable
 {
+internal void assign( IContextMenuCreator* pObject )
+{
+    deleteWeakPointer();
+    ContextMenuCreatorLink* pNewLink = (ContextMenuCreatorLink*)Module1.@new( 8ul );
+    ReferenceableClass* pBaseObject = pObject != null ? Module1.getReferenceableClass( (ReferenceableClass*)pObject ) : null;
+    Module1.constructProxyLink( (ProxyLink*)pNewLink, pBaseObject );
+    m_weakPtr = pNewLink;
+}
+
 internal IContextMenuCreator* getValidPtr()
 {
     Module1.validateManagedInstance( (void*)m_weakPtr );
@@ -219,6 +266,13 @@ internal unsafe ContextMenuManager* getValidPtr()
     return ret;
 }
 
+internal bool isValid()
+{
+    bool ret = m_weakPtr != null && Module1.getObjectDangerous( (ProxyLink*)m_weakPtr ) != null;
+    GC.KeepAlive( this );
+    return ret;
+}
+
 private void deleteWeakPointer()
 {
     try
@@ -273,6 +327,15 @@ internal unsafe class ContextMenuProxy : IDisposable
     #endregion
 
     #region Methods
+
+    internal ContextMenuProxy( IntPtr pObject, bool owned )
+    {
+        m_wpRefObject = new ContextMenuWeakReference();
+        if (owned)
+            m_pOwnedObject = (ContextMenu*)pObject.ToPointer();
+        else
+            m_wpRefObject.assign( (ContextMenu*)pObject.ToPointer() );
+    }
 
     ~ContextMenuProxy()
     {
@@ -434,6 +497,13 @@ internal unsafe ContextMenu* getValidPtr()
     return ret;
 }
 
+internal bool isValid()
+{
+    bool ret = m_weakPtr != null && Module1.getObjectDangerous( (ProxyLink*)m_weakPtr ) != null;
+    GC.KeepAlive( this );
+    return ret;
+}
+
 private void deleteWeakPointer()
 {
     try
@@ -476,6 +546,31 @@ private ContextMenuLink* m_weakPtr;
 
 internal unsafe class MenuItemWeakReference : IDisposable
 {
+internal void assign( MenuItem* pObject )
+{
+    deleteWeakPointer();
+    MenuItemLink* pNewLink = (MenuItemLink*)Module1.@new( 8ul );
+    ReferenceableClass* pBaseObject = pObject != null ? Module1.getReferenceableClass( (ReferenceableClass*)pObject ) : null;
+    Module1.constructProxyLink( (ProxyLink*)pNewLink, pBaseObject );
+    m_weakPtr = pNewLink;
+}
+
+internal MenuItem* getValidPtr()
+{
+    Module1.validateManagedInstance( (void*)m_weakPtr );
+    MenuItem* ret = (MenuItem*)( Module1.getObjectDangerous( (ProxyLink*)m_weakPtr ) );
+    Module1.validateNativeInstance( (void*)ret );
+    GC.KeepAlive( this );
+    return ret;
+}
+
+internal bool isValid()
+{
+    bool ret = m_weakPtr != null && Module1.getObjectDangerous( (ProxyLink*)m_weakPtr ) != null;
+    GC.KeepAlive( this );
+    return ret;
+}
+
 private void deleteWeakPointer()
 {
     try
@@ -679,6 +774,42 @@ internal unsafe partial class MenuItemProxy : IDisposable
 
     #region Methods
 
+    internal MenuItemProxy( MenuItem* @object, bool owned )
+    {
+        m_wpRefObject = new MenuItemWeakReference();
+        if (owned)
+            m_pOwnedObject = @object;
+        else
+            m_wpRefObject.assign( @object );
+    }
+
+    internal virtual void ReleaseUnmanagedResources( bool disposing )
+    {
+        {MenuItem* pInstance = m_pOwnedObject;
+        if (pInstance != null)
+        {
+            if (disposing)
+            {
+                MenuItem* pToDelete = pInstance;
+                Module1.destroyMenuItem(pToDelete);
+                Module1.delete( (void*)pToDelete, 8ul );
+            }
+            else if (Module1.GetInstanceForProcessAndAppDomain() != null)
+                Module1.addObjectForLaterDeletion( Module1.getHospice( Module1.GetInstanceForProcessAndAppDomain() ), m_pOwnedObject );
+            else if (Module1.ProxySystemIsShuttingDown())
+            {
+                MenuItem* pToDelete = m_pOwnedObject;
+                if (pToDelete != null)
+                {
+                    Module1.destroyMenuItem(pToDelete);
+                    Module1.delete( (void*)pToDelete, 8ul );
+                }
+            }
+
+            m_pOwnedObject = null;
+        }}
+    }
+
     ~MenuItemProxy()
     {
         Dispose( false );
@@ -766,6 +897,14 @@ namespace Autodesk.Revit.Proxy.UI.Events
 
 internal class DialogBoxShowingEventArgsProxy : Autodesk.Revit.Proxy.DB.Events.RevitAPIPreEventArgsProxy
 {
+    internal unsafe DialogBoxShowingEventArgsProxy( DialogBoxShowingEventArgs* @object, bool owned ) : base( (void*)@object, owned )
+    {
+    }
+
+    internal unsafe DialogBoxShowingEventArgsProxy( DialogBoxShowingEventArgs* @object ) : base( (void*)@object )
+    {
+    }
+
     internal virtual void ReleaseUnmanagedResources( bool disposing )
     {
     }

@@ -29,6 +29,15 @@ internal unsafe class ContextMenuManagerProxy : IDisposable
     protected ContextMenuManager* m_pOwnedObject;
     #region Methods
 
+    internal ContextMenuManagerProxy( IntPtr pObject, bool owned )
+    {
+        m_wpRefObject = new ContextMenuManagerWeakReference();
+        if (owned)
+            m_pOwnedObject = (ContextMenuManager*)pObject.ToPointer();
+        else
+            m_wpRefObject.assign( (ContextMenuManager*)pObject.ToPointer() );
+    }
+
     ~ContextMenuManagerProxy()
     {
         Dispose( false );

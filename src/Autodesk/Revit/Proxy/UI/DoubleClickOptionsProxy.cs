@@ -14,6 +14,19 @@ namespace Autodesk.Revit.Proxy.UI
 
         #region Construction and disposal
 
+        internal DoubleClickOptionsProxy(DoubleClickOptions* pObject, bool owned)
+        {
+            m_wpRefObject = new DoubleClickOptionsWeakReference();
+            if (owned)
+            {
+                m_pOwnedObject = pObject;
+            }
+            else
+            {
+                m_wpRefObject.assign(pObject);
+            }
+        }
+
         #region Disposal methods
         /// <summary>
         /// Member of IDisposable

@@ -17,5 +17,10 @@ namespace Autodesk.Revit.Proxy.UI
         {
             MapOfBridgeCreators.add(typeof(IParamDefExternalButtonUIProviderBase), this);
         }
+
+        internal override unsafe void* createBridge(ProxyInterfaceBase managedObject)
+        {
+            return IParamDefExternalButtonUIProviderBridge.create((IParamDefExternalButtonUIProviderBase)managedObject);
+        }
     }
 }

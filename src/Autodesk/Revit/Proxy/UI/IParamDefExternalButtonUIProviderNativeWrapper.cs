@@ -15,6 +15,19 @@ namespace Autodesk.Revit.Proxy.UI
         readonly private IParamDefExternalButtonUIProviderWeakReference m_wpRefObject;
         private IParamDefExternalButtonUIProvider* m_pOwnedObject;
 
+        internal IParamDefExternalButtonUIProviderNativeWrapper(IParamDefExternalButtonUIProvider* pObject, bool owned)
+        {
+            m_wpRefObject = new IParamDefExternalButtonUIProviderWeakReference();
+            if (owned)
+            {
+                m_pOwnedObject = pObject;
+            }
+            else
+            {
+                m_wpRefObject.assign(pObject);
+            }
+        }
+
         #region Disposal methods
 
         /// <summary>
@@ -57,6 +70,73 @@ namespace Autodesk.Revit.Proxy.UI
         }
 
         #endregion // Disposal methods
+
+        #region Release resources method
+        /// <summary>
+        /// Deletes the wrapped object if this wrapper owns it.
+        /// </summary>
+        internal virtual void ReleaseUnmanagedResources(bool disposing)
+        {
+            if (null != m_pOwnedObject)
+            {
+                if (disposing)
+                {
+                    Module1.deleteParamDefExternalButtonUIProvider(m_pOwnedObject);
+                }
+                else if (null != Module1.getMasterDataForThisDomain())
+                {
+                    // hospice available.
+                    Module1.addObjectForLaterDeletion(Module1.getDiscardedObjectsHospice(Module1.getMasterDataForThisDomain()), m_pOwnedObject);
+                }
+                else if (Module1.isWaitingPeriodForRestart())
+                {
+                    Module1.deleteParamDefExternalButtonUIProvider(m_pOwnedObject);
+                }
+
+                m_pOwnedObject = null;
+            }
+        }
+        #endregion
+
+        #region Interface methods
+        public bool OnClickedButton(Autodesk.Revit.Proxy.DB.DocumentProxy aDoc, Autodesk.Revit.Proxy.DB.ElementIdProxy elemId, Autodesk.Revit.Proxy.DB.ElementIdProxy paramId)
+        {
+            ADocument* pDoc = null;
+            ElementId nativeElemId = default;
+            ElementId nativeParamId = default;
+            Module1.WriteDocument(ref aDoc, &pDoc, default, default);
+            Module1.WriteElementId(elemId, &nativeElemId, default, default);
+            Module1.WriteElementId(paramId, &nativeParamId, default, default);
+            bool retVal = Module1.OnClickedButton(getValidObject(), pDoc, &nativeElemId, &nativeParamId);
+            GC.KeepAlive(this);
+            return retVal;
+        }
+
+        public Autodesk.Revit.Proxy.DB.UpdaterIdProxy GetProviderId()
+        {
+            Autodesk.Revit.Proxy.DB.UpdaterIdProxy retVal = null;
+            Module1.ReadUpdaterId(Module1.GetProviderId(getValidObject()), ref retVal, default);
+            GC.KeepAlive(this);
+            return retVal;
+        }
+
+        public string GetProviderName()
+        {
+            AString name = default;
+            string retVal = null;
+            Module1.GetProviderName(getValidObject(), &name);
+            try
+            {
+                Module1.ReadNativeString(&name, ref retVal, default);
+            }
+            finally
+            {
+                Module1.DestroyNativeString(&name);
+            }
+            GC.KeepAlive(this);
+            return retVal;
+        }
+        #endregion
 
         #region ValidPtr methods
         /// <summary>

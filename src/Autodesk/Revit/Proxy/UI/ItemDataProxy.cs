@@ -14,6 +14,19 @@ namespace Autodesk.Revit.Proxy.UI
 
         #region Construction and disposal
 
+        internal ItemDataProxy(ItemData* pObject, bool owned)
+        {
+            m_wpRefObject = new ItemDataWeakReference();
+            if (owned)
+            {
+                m_pOwnedObject = pObject;
+            }
+            else
+            {
+                m_wpRefObject.assign(pObject);
+            }
+        }
+
         #region Disposal methods
         /// <summary>
         /// Member of IDisposable
@@ -56,6 +69,40 @@ namespace Autodesk.Revit.Proxy.UI
             Dispose(false);
         }
         #endregion // Disposal methods
+        #endregion
+
+        #region Release resources method
+        /// <summary>
+        /// Deletes the wrapped object if this wrapper owns it.
+        /// </summary>
+        internal virtual void ReleaseUnmanagedResources(bool disposing)
+        {
+            if (null != m_pOwnedObject)
+            {
+                if (disposing)
+                {
+                    // Delete.
+                    Module1.destroyItemData(m_pOwnedObject);
+                    Module1.delete(m_pOwnedObject, 8ul);
+                }
+                else
+                {
+                    if (null != Module1.getMasterDataForThisDomain())
+                    {
+                        // hospice available.
+                        Module1.addObjectForLaterDeletion(Module1.getDiscardedObjectsHospice(Module1.getMasterDataForThisDomain()), m_pOwnedObject);
+                    }
+                    else if (Module1.isWaitingPeriodForRestart())
+                    {
+                        // Delete.
+                        Module1.destroyItemData(m_pOwnedObject);
+                        Module1.delete(m_pOwnedObject, 8ul);
+                    }
+                }
+
+                m_pOwnedObject = null;
+            }
+        }
         #endregion
 
         #region ValidPtr methods

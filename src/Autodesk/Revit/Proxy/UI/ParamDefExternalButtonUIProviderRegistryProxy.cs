@@ -13,6 +13,19 @@ namespace Autodesk.Revit.Proxy.UI
         protected ParamDefExternalButtonUIProviderRegistry* m_pOwnedObject = null;
         #region Construction and disposal
 
+        internal ParamDefExternalButtonUIProviderRegistryProxy(ParamDefExternalButtonUIProviderRegistry* pObject, bool owned)
+        {
+            m_wpRefObject = new ParamDefExternalButtonUIProviderRegistryWeakReference();
+            if (owned)
+            {
+                m_pOwnedObject = pObject;
+            }
+            else
+            {
+                m_wpRefObject.assign(pObject);
+            }
+        }
+
         #region Disposal methods
         /// <summary>
         /// Member of IDisposable

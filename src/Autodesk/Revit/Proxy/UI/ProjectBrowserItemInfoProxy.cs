@@ -11,6 +11,14 @@ namespace Autodesk.Revit.Proxy.UI
     {
         protected ProjectBrowserItemInfo* m_pOwnedObject;
         #region Construction and disposal
+
+        /// <summary>
+        /// The proxy always owns the object it wraps.
+        /// </summary>
+        internal ProjectBrowserItemInfoProxy(ProjectBrowserItemInfo* pObject)
+        {
+            m_pOwnedObject = pObject;
+        }
         #region Disposal methods
 
         /// <summary>

@@ -30,6 +30,24 @@ internal class ProjectBrowserOptionsProxy : IDisposable
 
 	protected unsafe ProjectBrowserOptions* m_pOwnedObject;
 
+	internal unsafe ProjectBrowserOptionsProxy(ProjectBrowserOptions* pObject, [MarshalAs(UnmanagedType.U1)] bool owned)
+	{
+		m_wpRefObject = new ProjectBrowserItemInfoWeakReference();
+		if (owned)
+		{
+			m_pOwnedObject = pObject;
+		}
+		else
+		{
+			m_wpRefObject.assign((ProjectBrowserItemInfo*)pObject);
+		}
+	}
+
+	~ProjectBrowserOptionsProxy()
+	{
+		Dispose(false);
+	}
+
 	private void DisposeManaged()
 	{
 		ReleaseUnmanagedResources(true);

@@ -9,6 +9,16 @@ internal class RevitFileInfoProxy : IDisposable
 {
 	protected unsafe RevitFileInfo* m_pOwnedObject;
 
+	internal unsafe RevitFileInfoProxy(RevitFileInfo* pObject)
+	{
+		m_pOwnedObject = pObject;
+	}
+
+	~RevitFileInfoProxy()
+	{
+		Dispose(false);
+	}
+
 	private void DisposeManaged()
 	{
 		ReleaseUnmanagedResources(true);

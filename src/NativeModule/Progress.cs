@@ -1,0 +1,8 @@
+namespace NativeModule;
+
+internal enum Progress
+{
+	NotStarted,
+	Started,
+	Finished
+}

@@ -1,0 +1,5 @@
+namespace NativeModule;
+
+internal class ThisModule
+{
+}
