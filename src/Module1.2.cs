@@ -999,4 +999,287 @@ internal partial class Module1
         methodEntry = methodHandle.GetFunctionPointer();
         return (delegate*<void*>)methodEntry.ToPointer();
     }
+
+    /// <summary>
+    /// Whether the module is initialized: gab sets it once the load phases have run, and gae
+    /// clears it when the last load lets go.
+    /// </summary>
+    internal static bool ecv;
+
+    /// <summary>
+    /// Whether the per-process initializers have run; RunExitCallbacks clears it. The module has
+    /// none (fzj), so nothing sets it.
+    /// </summary>
+    internal static bool ecx;
+
+    /// <summary>
+    /// Number of loads that hold the module: InitializeModuleLoad raises it, and an unload event
+    /// or a failed load lowers it; whichever brings it to zero runs gae.
+    /// </summary>
+    internal static int ecy;
+
+    /// <summary>
+    /// Whether this module started the native initializers itself, so that RunExitCallbacks must
+    /// run _cexit for them. The module has none (fzk), so nothing sets it.
+    /// </summary>
+    internal static bool eda;
+
+    /// <summary>
+    /// Whether the native initializers have run; RunExitCallbacks clears it.
+    /// </summary>
+    internal static bool edd;
+
+    /// <summary>
+    /// Encoded start of the process exit list that _initatexit_m makes; _exit_callback runs and
+    /// frees it. The list pointers are typed void* rather than delegate*&lt;void&gt;*: Mono aborts
+    /// when a field or local has a pointer-to-function-pointer type.
+    /// </summary>
+    internal static unsafe void* efa;
+
+    /// <summary>
+    /// Number of entries the process exit list has room for; zero when there is no list.
+    /// </summary>
+    internal static ulong efb;
+
+    /// <summary>
+    /// Encoded end of the process exit list: one past its last registered entry.
+    /// </summary>
+    internal static unsafe void* efe;
+
+    /// <summary>
+    /// Nonzero once this load has finished its phases; OnUnloadEvent acts only then.
+    /// </summary>
+    internal static int _initState;
+
+    /// <summary>
+    /// Set to 1 by the first OnUnloadEvent that acts, so that later ones return.
+    /// </summary>
+    internal static int _pendingExitCode;
+
+    /// <summary>
+    /// Whether this load has finished its phases.
+    /// </summary>
+    internal static bool _isInitialized;
+
+    /// <summary>
+    /// Progress of the default-appdomain phase of gab.
+    /// </summary>
+    internal static NativeModule.Progress _progressC;
+
+    /// <summary>
+    /// Progress of the unload-registration phase of gab.
+    /// </summary>
+    internal static NativeModule.Progress _progressD;
+
+    /// <summary>
+    /// Progress of phases that run under the state lock; no phase of this file sets them, only
+    /// the reset helpers do.
+    /// </summary>
+    internal static NativeModule.Progress _lockProgressA;
+
+    internal static NativeModule.Progress _lockProgressB;
+
+    /// <summary>
+    /// Number of holders of the state lock object: IncrementStateRef adds one, and
+    /// DecrementStateRef takes one away and frees the object at zero.
+    /// </summary>
+    internal static int _exitCount;
+
+    /// <summary>
+    /// The IntPtr of the GCHandle that keeps the state lock object, or null when there is none.
+    /// </summary>
+    internal static unsafe void* _exitHandlePointer;
+
+    /// <summary>
+    /// Encoded start of the app-domain exit list that _initatexit_app_domain makes;
+    /// _app_exit_callback runs and frees it.
+    /// </summary>
+    internal static unsafe void* __onexitbegin_app_domain;
+
+    /// <summary>
+    /// Encoded end of the app-domain exit list: one past its last registered entry.
+    /// </summary>
+    internal static unsafe void* __onexitend_app_domain;
+
+    /// <summary>
+    /// Number of entries the app-domain exit list has room for; zero when there is no list.
+    /// </summary>
+    internal static ulong __exit_list_size_app_domain;
+
+    internal static __scrt_native_startup_state __scrt_current_native_startup_state;
+
+    /// <summary>
+    /// The reason of the native DllMain call in progress; uint.MaxValue when there is none, so
+    /// __scrt_is_safe_for_managed_code reports true.
+    /// </summary>
+    internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
+
+    /// <summary>
+    /// The module's start, called from its module constructor: gives a LanguageSupport on the
+    /// stack its message handle, runs InitializeModuleLoad and always frees the handle.
+    /// </summary>
+    [ModuleInitializer]
+    [SecurityCritical]
+    internal static unsafe void ModuleConstructor()
+    {
+        NativeModule.LanguageSupport languageSupport = default;
+        AllocateHandle(&languageSupport);
+        try
+        {
+            InitializeModuleLoad(&languageSupport);
+        }
+        finally
+        {
+            FreeHandle(&languageSupport);
+        }
+    }
+
+    /// <summary>
+    /// Runs the load phases in order, each recording its progress, and then marks the module
+    /// initialized, which arms OnUnloadEvent. A phase that throws leaves its message in the slot
+    /// for InitializeModuleLoad to report.
+    /// </summary>
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void gab(NativeModule.LanguageSupport* languageSupport)
+    {
+        _progressC = NativeModule.Progress.Started;
+        FailDefaultAppDomainInit(languageSupport);
+        _progressC = NativeModule.Progress.Finished;
+
+        _progressD = NativeModule.Progress.Started;
+        RegisterUnloadEvents(languageSupport);
+        _progressD = NativeModule.Progress.Finished;
+
+        _isInitialized = true;
+        ecv = true;
+        _initState = 1;
+    }
+
+    /// <summary>
+    /// Uninitializes the module once its last load lets go: runs the exit callbacks and clears
+    /// ecv.
+    /// </summary>
+    [SecurityCritical]
+    internal static unsafe void gae()
+    {
+        RunExitCallbacks(null);
+        ecv = false;
+    }
+
+    /// <summary>
+    /// Keeps value behind a new normal-strength GCHandle and stores the handle's IntPtr in
+    /// _exitHandlePointer.
+    /// </summary>
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void gaq(object value)
+    {
+        _exitHandlePointer = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
+    }
+
+    /// <summary>
+    /// Returns the object kept behind _exitHandlePointer, or null when no handle is stored.
+    /// </summary>
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe object gar()
+    {
+        if (_exitHandlePointer != null)
+        {
+            return GCHandle.FromIntPtr(new System.IntPtr(_exitHandlePointer)).Target;
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Frees the handle behind _exitHandlePointer and clears the pointer.
+    /// </summary>
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void gas()
+    {
+        if (_exitHandlePointer != null)
+        {
+            GCHandle.FromIntPtr(new System.IntPtr(_exitHandlePointer)).Free();
+            _exitHandlePointer = null;
+        }
+    }
+
+    /// <summary>
+    /// Runs and frees the app-domain exit list. The list pointers are cleared first, so a second
+    /// call, or a call when _initatexit_app_domain made no list, does nothing.
+    /// </summary>
+    [SecurityCritical]
+    internal static unsafe void _app_exit_callback()
+    {
+        if (__exit_list_size_app_domain == 0)
+        {
+            return;
+        }
+        void** begin = (void**)DecodePointer(__onexitbegin_app_domain);
+        void** end = (void**)DecodePointer(__onexitend_app_domain);
+        __onexitbegin_app_domain = null;
+        __onexitend_app_domain = null;
+        __exit_list_size_app_domain = 0;
+
+        RunExitList(begin, end);
+    }
+
+    /// <summary>
+    /// Runs and frees the process exit list that _initatexit_m makes, in the same way as
+    /// _app_exit_callback.
+    /// </summary>
+    [SecurityCritical]
+    internal static unsafe void _exit_callback()
+    {
+        if (efb == 0)
+        {
+            return;
+        }
+        void** begin = (void**)DecodePointer(efa);
+        void** end = (void**)DecodePointer(efe);
+        efa = null;
+        efe = null;
+        efb = 0;
+
+        RunExitList(begin, end);
+    }
+
+    /// <summary>
+    /// Calls the entries from end - 1 down to begin, so the last registered runs first, as atexit
+    /// does. An entry holds an encoded function pointer; an empty one holds null or the encoded
+    /// null. The calls run under the state lock; afterwards the block (made by AllocHGlobal) is
+    /// freed and the list's count on the lock object, taken when the list was made, is released.
+    /// </summary>
+    [SecurityCritical]
+    private static unsafe void RunExitList(void** begin, void** end)
+    {
+        bool locked = TryEnterStateLock();
+        try
+        {
+            while (--end >= begin)
+            {
+                if (*end == null)
+                {
+                    continue;
+                }
+                void* function = DecodePointer(*end);
+                *end = null;
+                if (function != null)
+                {
+                    ((delegate*<void>)function)();
+                }
+            }
+        }
+        finally
+        {
+            Marshal.FreeHGlobal(new System.IntPtr(begin));
+            if (locked)
+            {
+                ExitStateLock();
+            }
+            DecrementState();
+        }
+    }
 }
