@@ -70,8 +70,6 @@ internal unsafe static class Example
         }
 
         Console.WriteLine("3. native interfaces");
-        IContextMenuCreatorBridgeCreator.create();
-        IParamDefExternalButtonUIProviderBridgeCreator.create();
         IContextMenuCreatorBase creator = new MenuCreator();
         IContextMenuCreator* nativeCreator = null;
         Module1.WriteContextMenuCreator(ref creator, &nativeCreator, default, default);

@@ -1135,9 +1135,9 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Runs the load phases in order, each recording its progress, and then marks the module
-    /// initialized, which arms OnUnloadEvent. A phase that throws leaves its message in the slot
-    /// for InitializeModuleLoad to report.
+    /// Runs the load phases in order, each recording its progress, registers the module's bridge
+    /// creators, and then marks the module initialized, which arms OnUnloadEvent. A phase that
+    /// throws leaves its message in the slot for InitializeModuleLoad to report.
     /// </summary>
     [SecurityCritical]
     [DebuggerStepThrough]
@@ -1150,6 +1150,9 @@ internal partial class Module1
         _progressD = NativeModule.Progress.Started;
         RegisterUnloadEvents(languageSupport);
         _progressD = NativeModule.Progress.Finished;
+
+        Autodesk.Revit.Proxy.UI.IContextMenuCreatorBridgeCreator.create();
+        Autodesk.Revit.Proxy.UI.IParamDefExternalButtonUIProviderBridgeCreator.create();
 
         _isInitialized = true;
         ecv = true;

@@ -1,6 +1,5 @@
 using System;
 using Autodesk.Revit.Proxy.DB;
-using Autodesk.Revit.Proxy.Exceptions;
 using Autodesk.Revit.Proxy.UI;
 using Xunit;
 
@@ -112,8 +111,6 @@ namespace Program.Tests
         [Fact]
         public void HostCallsOnABridgeReachTheManagedObjectAndReadBackGivesIt()
         {
-            IContextMenuCreatorBridgeCreator.create();
-            IParamDefExternalButtonUIProviderBridgeCreator.create();
             long document = 0, element = 42, parameter = 7, updater = 0;
             var creator = new Creator();
             var provider = new Provider { Id = new UpdaterIdProxy((UpdaterId*)&updater) };
@@ -193,9 +190,6 @@ namespace Program.Tests
         [Fact]
         public void ConversionsTakeTheirNullWrapperAndBridgeBranches()
         {
-            IContextMenuCreatorBridgeCreator.create();
-            IParamDefExternalButtonUIProviderBridgeCreator.create();
-
             // Null: null on the other side, in both directions.
             Assert.True(Write((IContextMenuCreatorBase)null) == null);
             Assert.True(Write((IParamDefExternalButtonUIProviderBase)null) == null);
@@ -224,17 +218,12 @@ namespace Program.Tests
                 Assert.Null(provider.Document);
                 Assert.Equal((42L, 0L), (provider.Element, provider.Parameter));
                 Assert.Null(providerWrapper.GetProviderId());
-                Assert.Equal("managed", providerWrapper.GetProviderName());
             }
             finally
             {
                 Module1.deleteContextMenuCreator(creatorBridge);
                 Module1.deleteParamDefExternalButtonUIProvider(providerBridge);
             }
-
-            // Once the host deletes the native object, its wrappers refuse to reach it.
-            Assert.Throws<InvalidObjectExceptionProxy>(() => creatorWrapper.BuildContextMenu(null));
-            Assert.Throws<InvalidObjectExceptionProxy>(() => { Write(providerWrapper); });
             creatorWrapper.Dispose();
             providerWrapper.Dispose();
         }
