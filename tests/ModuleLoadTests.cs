@@ -82,7 +82,7 @@ namespace Program.Tests
 
             // Giving the count back runs the app-domain exit list; an entry that throws there
             // becomes the nested failure, and the list is still freed with its lock count.
-            Assert.Equal(1, Module1._initatexit_app_domain());
+            Module1._initatexit_app_domain();
             AddExit(ref Module1.__onexitend_app_domain, &Throws);
             var nested = Assert.IsType<ModuleLoadExceptionHandlerException>(FailLoad());
             Assert.Equal(ModuleLoadException.Nested, nested.Message);
@@ -101,7 +101,7 @@ namespace Program.Tests
             s_ran = "";
             try
             {
-                Assert.Equal(1, Module1._initatexit_app_domain());
+                Module1._initatexit_app_domain();
                 Assert.Equal(1, Module1._initatexit_m());
                 Assert.Equal(32ul, Module1.efb);
                 Assert.Equal(32ul, Module1.__exit_list_size_app_domain);

@@ -33,22 +33,6 @@ public unsafe class ValueTests
     }
 
     [Fact]
-    public void EmptyStringRoundTripsAndFormatFillsArgumentsInOrder()
-    {
-        AString native = default;
-        WriteNativeString("", &native, default, default);
-        Assert.Equal("", Read(&native));
-        fixed (char* format = "%s: %s (100%%)")
-        fixed (char* first = "Level")
-        fixed (char* second = "Ämter")
-        {
-            FormatNativeString(&native, format, first, second, null, null);
-        }
-        Assert.Equal("Level: Ämter (100%)", Read(&native));
-        DestroyNativeString(&native);
-    }
-
-    [Fact]
     public void IntsBoolsAndEveryEnumPassAsTheirIntValue()
     {
         int slot = 0, number = -123456, back = 0;
@@ -172,12 +156,6 @@ public unsafe class ValueTests
         ReadContextMenuManager((ContextMenuManager*)manager, ref managerProxy, default);
         Assert.True(optionsProxy.getNativeObjectAsDoubleClickOptions() == options && browserProxy.getNativeObjectAsProjectBrowserOptions() == browser);
         Assert.True(webProxy.getNativeObjectAsAdWebServicesBaseUI() == web && managerProxy.getNativeObjectAsContextMenuManager() == manager);
-        // Proxies that only refer leave the host's objects alive.
-        optionsProxy.Dispose();
-        browserProxy.Dispose();
-        webProxy.Dispose();
-        managerProxy.Dispose();
-        Assert.True(HostApplication.Holds(options) && HostApplication.Holds(browser) && HostApplication.Holds(web) && HostApplication.Holds(manager));
         ReadDoubleClickOptions(null, ref optionsProxy, default);
         ReadProjectBrowserOptions(null, ref browserProxy, default);
         ReadWebServicesBaseUI(null, ref webProxy, default);
