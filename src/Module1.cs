@@ -664,6 +664,14 @@ internal partial class Module1
     return (void*) h;
   }
 
+  internal static unsafe void* DeleteNativeAkd(ProjectBrowserOptionsWeakPointer* h, uint flags)
+  {
+    ReleaseProxyLink((ProxyLink*) h);
+    if ((flags & 1U) != 0U)
+      delete((void*) h, 8UL);
+    return (void*) h;
+  }
+
   internal static unsafe void* DeleteNativeAkb(ParamDefExternalButtonUIProviderRegistryWeakPointer* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);

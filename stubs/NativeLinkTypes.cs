@@ -75,6 +75,13 @@ internal struct ProjectBrowserItemInfoWeakPointer
 
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 [NativeCppClass]
+internal struct ProjectBrowserOptionsWeakPointer
+{
+	private long _payload;
+}
+
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+[NativeCppClass]
 internal struct ParamDefExternalButtonUIProviderRegistryWeakPointer
 {
 	private long _payload;

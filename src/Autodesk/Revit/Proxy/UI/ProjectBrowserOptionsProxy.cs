@@ -26,20 +26,20 @@ internal class ProjectBrowserOptionsProxy : IDisposable
 		}
 	}
 
-	protected readonly ProjectBrowserItemInfoWeakReference m_wpRefObject;
+	protected readonly ProjectBrowserOptionsWeakReference m_wpRefObject;
 
 	protected unsafe ProjectBrowserOptions* m_pOwnedObject;
 
 	internal unsafe ProjectBrowserOptionsProxy(ProjectBrowserOptions* pObject, [MarshalAs(UnmanagedType.U1)] bool owned)
 	{
-		m_wpRefObject = new ProjectBrowserItemInfoWeakReference();
+		m_wpRefObject = new ProjectBrowserOptionsWeakReference();
 		if (owned)
 		{
 			m_pOwnedObject = pObject;
 		}
 		else
 		{
-			m_wpRefObject.assign((ProjectBrowserItemInfo*)pObject);
+			m_wpRefObject.assign(pObject);
 		}
 	}
 
@@ -107,7 +107,7 @@ internal class ProjectBrowserOptionsProxy : IDisposable
 		ProjectBrowserOptions* ptr = m_pOwnedObject;
 		if (ptr == null)
 		{
-			ptr = (ProjectBrowserOptions*)m_wpRefObject.getValidPtr();
+			ptr = m_wpRefObject.getValidPtr();
 		}
 		if (ptr == null)
 		{
