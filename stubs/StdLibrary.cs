@@ -1,5 +1,6 @@
-// Stand-in for the C++ standard library internals that Module1.2.cs calls: the node allocation,
-// construction and reset of the containers whose helper structs the module compiles in. Layouts:
+// Stand-in for the C++ standard library internals that Module1.StdHelpersAndStartup.cs calls:
+// the node allocation, construction and reset of the containers whose helper structs the module
+// compiles in. Layouts:
 // the set of runtime classes is a tree whose container holds its head node; a tree node is left,
 // parent and right node pointers, a color byte and an is-nil byte, then its value (an
 // ARuntimeClass*) at offset 32. The list of string/result pairs holds its head node; a list node
