@@ -656,7 +656,7 @@ internal partial class Module1
   {
   }
 
-  internal static unsafe void* DeleteNativeAkc(ProjectBrowserItemInfoWeakPointer* h, uint flags)
+  internal static unsafe void* DeleteProjectBrowserItemInfoWeakPointer(ProjectBrowserItemInfoWeakPointer* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -664,7 +664,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAkd(ProjectBrowserOptionsWeakPointer* h, uint flags)
+  internal static unsafe void* DeleteProjectBrowserOptionsWeakPointer(ProjectBrowserOptionsWeakPointer* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -672,7 +672,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAkb(ParamDefExternalButtonUIProviderRegistryWeakPointer* h, uint flags)
+  internal static unsafe void* DeleteParamDefExternalButtonUIProviderRegistryWeakPointer(ParamDefExternalButtonUIProviderRegistryWeakPointer* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -680,7 +680,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAjx(ItemDataWeakPointer* h, uint flags)
+  internal static unsafe void* DeleteItemDataWeakPointer(ItemDataWeakPointer* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -688,7 +688,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAjw(IParamDefExternalButtonUIProviderWeakPointer* h, uint flags)
+  internal static unsafe void* DeleteIParamDefExternalButtonUIProviderWeakPointer(IParamDefExternalButtonUIProviderWeakPointer* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -696,7 +696,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAjt(ExternalCommandsDataWeakPointer* h, uint flags)
+  internal static unsafe void* DeleteExternalCommandsDataWeakPointer(ExternalCommandsDataWeakPointer* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -704,7 +704,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAjs(DoubleClickOptionsWeakPointer* h, uint flags)
+  internal static unsafe void* DeleteDoubleClickOptionsWeakPointer(DoubleClickOptionsWeakPointer* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -712,7 +712,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAjr(ContextMenuCreatorLink* h, uint flags)
+  internal static unsafe void* DeleteContextMenuCreatorLink(ContextMenuCreatorLink* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -720,7 +720,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAjq(ContextMenuManagerLink* h, uint flags)
+  internal static unsafe void* DeleteContextMenuManagerLink(ContextMenuManagerLink* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -728,7 +728,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAjp(ContextMenuLink* h, uint flags)
+  internal static unsafe void* DeleteContextMenuLink(ContextMenuLink* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -736,7 +736,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAjo(MenuItemLink* h, uint flags)
+  internal static unsafe void* DeleteMenuItemLink(MenuItemLink* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -744,7 +744,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAjn(WebServicesBaseUILink* h, uint flags)
+  internal static unsafe void* DeleteWebServicesBaseUILink(WebServicesBaseUILink* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -752,7 +752,7 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void* DeleteNativeAjm(ToastNotificationLink* h, uint flags)
+  internal static unsafe void* DeleteToastNotificationLink(ToastNotificationLink* h, uint flags)
   {
     ReleaseProxyLink((ProxyLink*) h);
     if ((flags & 1U) != 0U)
@@ -760,62 +760,62 @@ internal partial class Module1
     return (void*) h;
   }
 
-  internal static unsafe void ReleaseNativeAkc(ProjectBrowserItemInfoWeakPointer* h)
+  internal static unsafe void ReleaseProjectBrowserItemInfoWeakPointer(ProjectBrowserItemInfoWeakPointer* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAkb(ParamDefExternalButtonUIProviderRegistryWeakPointer* h)
+  internal static unsafe void ReleaseParamDefExternalButtonUIProviderRegistryWeakPointer(ParamDefExternalButtonUIProviderRegistryWeakPointer* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAjx(ItemDataWeakPointer* h)
+  internal static unsafe void ReleaseItemDataWeakPointer(ItemDataWeakPointer* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAjw(IParamDefExternalButtonUIProviderWeakPointer* h)
+  internal static unsafe void ReleaseIParamDefExternalButtonUIProviderWeakPointer(IParamDefExternalButtonUIProviderWeakPointer* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAjt(ExternalCommandsDataWeakPointer* h)
+  internal static unsafe void ReleaseExternalCommandsDataWeakPointer(ExternalCommandsDataWeakPointer* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAjs(DoubleClickOptionsWeakPointer* h)
+  internal static unsafe void ReleaseDoubleClickOptionsWeakPointer(DoubleClickOptionsWeakPointer* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAjr(ContextMenuCreatorLink* h)
+  internal static unsafe void ReleaseContextMenuCreatorLink(ContextMenuCreatorLink* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAjq(ContextMenuManagerLink* h)
+  internal static unsafe void ReleaseContextMenuManagerLink(ContextMenuManagerLink* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAjp(ContextMenuLink* h)
+  internal static unsafe void ReleaseContextMenuLink(ContextMenuLink* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAjo(MenuItemLink* h)
+  internal static unsafe void ReleaseMenuItemLink(MenuItemLink* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAjn(WebServicesBaseUILink* h)
+  internal static unsafe void ReleaseWebServicesBaseUILink(WebServicesBaseUILink* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
 
-  internal static unsafe void ReleaseNativeAjm(ToastNotificationLink* h)
+  internal static unsafe void ReleaseToastNotificationLink(ToastNotificationLink* h)
   {
     ReleaseProxyLink((ProxyLink*) h);
   }
@@ -879,17 +879,17 @@ internal partial class Module1
 
   internal static unsafe std.StdBlock* GetStdPointerTarget(CoordinateSystems.BlockHolder* h) => (std.StdBlock*) *(long*) h;
 
-  internal static unsafe void NoOpDestroyApt(CoordinateSystems.BlockSlot* h)
+  internal static unsafe void NoOpDestroyBlockSlot(CoordinateSystems.BlockSlot* h)
   {
   }
 
-  internal static unsafe CoordinateSystems.BlockSlot* ResetApt(CoordinateSystems.BlockSlot* h)
+  internal static unsafe CoordinateSystems.BlockSlot* ResetBlockSlot(CoordinateSystems.BlockSlot* h)
   {
     *(long*) h = 0L;
     return h;
   }
 
-  internal static unsafe void NoOpDestroyApu(CoordinateSystems.BlockSlotBase* h)
+  internal static unsafe void NoOpDestroyBlockSlotBase(CoordinateSystems.BlockSlotBase* h)
   {
   }
 
@@ -1044,11 +1044,11 @@ internal partial class Module1
 
   internal static unsafe std.StdBlock* AllocateStdBuffer(CoordinateSystems.BlockAllocator* _Al, ulong _Count) => (std.StdBlock*) AllocateNativeMemory(_Count, 16UL);
 
-  internal static unsafe void NoOpDestroyAqz(CoordinateSystems.NativeBlock16* h)
+  internal static unsafe void NoOpDestroyNativeBlock16(CoordinateSystems.NativeBlock16* h)
   {
   }
 
-  internal static unsafe CoordinateSystems.BlockAllocator* CastToAqkAllocator(CoordinateSystems.BlockHolder* h) => (CoordinateSystems.BlockAllocator*) h;
+  internal static unsafe CoordinateSystems.BlockAllocator* CastToBlockAllocator(CoordinateSystems.BlockHolder* h) => (CoordinateSystems.BlockAllocator*) h;
 
   internal static unsafe std.StdBlock** CastToStdPointerPointer(CoordinateSystems.BlockHolder* h) => (std.StdBlock**) h;
 
@@ -1063,7 +1063,7 @@ internal partial class Module1
     return num != 0;
   }
 
-  internal static unsafe CoordinateSystems.NodeAllocator* CastToAqoAllocator(CoordinateSystems.NodeVector* h) => (CoordinateSystems.NodeAllocator*) h;
+  internal static unsafe CoordinateSystems.NodeAllocator* CastToNodeAllocator(CoordinateSystems.NodeVector* h) => (CoordinateSystems.NodeAllocator*) h;
 
   internal static unsafe std.StdNode** CastToStdNodePointerPointer(CoordinateSystems.NodeVector* h) => (std.StdNode**) h;
 
@@ -1126,9 +1126,9 @@ internal partial class Module1
     return h;
   }
 
-  internal static unsafe LinkedObjectE* GetNativeAno(ProxyLinkHolderE* h) => (LinkedObjectE*) GetLinkTarget((ProxyLink*) h);
+  internal static unsafe LinkedObjectE* GetLinkedObjectE(ProxyLinkHolderE* h) => (LinkedObjectE*) GetLinkTarget((ProxyLink*) h);
 
-  internal static unsafe LinkedObjectF* GetNativeAnq(ProxyLinkHolderF* h) => (LinkedObjectF*) GetLinkTarget((ProxyLink*) h);
+  internal static unsafe LinkedObjectF* GetLinkedObjectF(ProxyLinkHolderF* h) => (LinkedObjectF*) GetLinkTarget((ProxyLink*) h);
 
   internal static unsafe std.StdListIterator* InitStdIteratorFromNode(
     std.StdListIterator* h,
@@ -1149,7 +1149,7 @@ internal partial class Module1
 
   internal static unsafe void DeallocateStdNodeAlt(CoordinateSystems.NodeAllocator* _Al, std.StdNode* _Ptr) => DestroyStdNodeValue(_Ptr);
 
-  internal static unsafe CoordinateSystems.BlockSlotBase* ReturnSameApu(CoordinateSystems.BlockSlotBase* _Arg) => _Arg;
+  internal static unsafe CoordinateSystems.BlockSlotBase* ReturnSameBlockSlotBase(CoordinateSystems.BlockSlotBase* _Arg) => _Arg;
 
   internal static unsafe void DeallocateStdBlockAlt(CoordinateSystems.BlockAllocator* h, std.StdBlock* p) => DestroyStdBlock(p);
 
@@ -1176,9 +1176,9 @@ internal partial class Module1
 
   internal static unsafe std.StdNode* AllocateStdNodes(CoordinateSystems.NodeAllocator* _Al, ulong _Count) => (std.StdNode*) AllocateNativeMemory(_Count, 16UL);
 
-  internal static unsafe std.CompressedPairFirst* CastToStdAsa(std.CompressedPair* h) => (std.CompressedPairFirst*) h;
+  internal static unsafe std.CompressedPairFirst* CastToCompressedPairFirst(std.CompressedPair* h) => (std.CompressedPairFirst*) h;
 
-  internal static unsafe CompressedPairSecond* CastToArr(std.CompressedPair* h) => (CompressedPairSecond*) h;
+  internal static unsafe CompressedPairSecond* CastToCompressedPairSecond(std.CompressedPair* h) => (CompressedPairSecond*) h;
 
   internal static unsafe std.StdBlock** CastToStdPointerArray(CoordinateSystems.BlockHolder* h) => (std.StdBlock**) h;
 

@@ -272,15 +272,15 @@ namespace Autodesk.Revit
 
         unsafe private void deleteWeakPointer()
         {
-            // The finally clears the field even if DeleteNativeAjm throws, so the same link is
-            // never deleted twice.
+            // The finally clears the field even if DeleteToastNotificationLink throws, so the same
+            // link is never deleted twice.
             try
             {
                 ToastNotificationLink* pLink;
                 pLink = m_weakPtr;
                 if (pLink != null)
                 {
-                    Module1.DeleteNativeAjm(pLink, 1);
+                    Module1.DeleteToastNotificationLink(pLink, 1);
                 }
             }
             finally
@@ -361,15 +361,15 @@ namespace Autodesk.Revit
 
         unsafe private void deleteWeakPointer()
         {
-            // Clearing the field in finally leaves it null even if DeleteNativeAjn throws, so a
-            // second call deletes nothing.
+            // Clearing the field in finally leaves it null even if DeleteWebServicesBaseUILink throws,
+            // so a second call deletes nothing.
             try
             {
                 WebServicesBaseUILink* pLink;
                 pLink = m_weakPtr;
                 if (pLink != null)
                 {
-                    Module1.DeleteNativeAjn(pLink, 1);
+                    Module1.DeleteWebServicesBaseUILink(pLink, 1);
                 }
             }
             finally

@@ -35,7 +35,7 @@ namespace Autodesk.Revit
             {
                 if (null != m_weakPtr)
                 {
-                    Module1.DeleteNativeAjt(m_weakPtr, 1u);
+                    Module1.DeleteExternalCommandsDataWeakPointer(m_weakPtr, 1u);
                 }
             }
             finally

@@ -35,7 +35,7 @@ namespace Autodesk.Revit
             {
                 if (null != m_weakPtr)
                 {
-                    Module1.DeleteNativeAjw(m_weakPtr, 1u);
+                    Module1.DeleteIParamDefExternalButtonUIProviderWeakPointer(m_weakPtr, 1u);
                 }
             }
             finally

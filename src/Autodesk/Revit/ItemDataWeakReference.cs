@@ -37,7 +37,7 @@ namespace Autodesk.Revit
             {
                 if (null != m_weakPtr)
                 {
-                    Module1.DeleteNativeAjx(m_weakPtr, 1u);
+                    Module1.DeleteItemDataWeakPointer(m_weakPtr, 1u);
                 }
             }
             finally

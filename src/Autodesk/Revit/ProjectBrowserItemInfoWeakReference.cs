@@ -33,7 +33,7 @@ namespace Autodesk.Revit
             {
                 if (null != m_weakPtr)
                 {
-                    Module1.DeleteNativeAkc(m_weakPtr, 1u);
+                    Module1.DeleteProjectBrowserItemInfoWeakPointer(m_weakPtr, 1u);
                 }
             }
             finally
