@@ -2,10 +2,11 @@
  * Supports a mixed native/managed module with two kinds of helper. Small pointer helpers read and
  * write 8-byte pointer slots inside native containers. A startup and shutdown path tracks load
  * progress and reference counts. InitializeModuleLoad stores a phase message in a GCHandle slot,
- * raises the unload count ecy and runs gab; if that fails, the stored message becomes a
- * ModuleLoadException. Unload events and ReleaseUnloadReference lower ecy and run gae only when it
- * reaches zero. A lock object counted in _exitCount guards the setup of the exit tables, which
- * _initatexit_m and _initatexit_app_domain each create with 32 entries.
+ * raises the load count _loadCount and runs RunLoadPhases; if that fails, the stored message
+ * becomes a ModuleLoadException. Unload events and ReleaseUnloadReference lower _loadCount and run
+ * UninitializeModule only when it reaches zero. A lock object counted in _exitCount guards the
+ * setup of the exit tables, which _initatexit_m and _initatexit_app_domain each create with 32
+ * entries.
  */
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
@@ -556,13 +557,14 @@ internal partial class Module1
 
     [SecuritySafeCritical]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool NeedsNativeStartupCleanup()
+    internal static bool NeedsInitialization()
     {
         bool result = false;
-        // Operator precedence groups this as (fzj() && !ecx) || (fzk() && !edd && state is
+        // Operator precedence groups this as (HasPerProcessInitializers() &&
+        // !_perProcessInitialized) || (HasNativeInitializers() && !_nativeInitialized && state is
         // uninitialized), so the startup-state check belongs only to the second branch.
-        if (fzj() && !ecx
-            || fzk() && !edd
+        if (HasPerProcessInitializers() && !_perProcessInitialized
+            || HasNativeInitializers() && !_nativeInitialized
                 && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized)
         {
             result = true;
@@ -573,10 +575,10 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsInitialized()
     {
-        return ecv;
+        return _moduleInitialized;
     }
 
-    internal static void ResetExitFlag()
+    internal static void ResetInitState()
     {
         // Each of the reset helpers below puts one static back to its starting value: _initState
         // gates OnUnloadEvent, _pendingExitCode makes it run only once, and the Progress fields
@@ -584,44 +586,44 @@ internal partial class Module1
         _initState = 0;
     }
 
-    internal static void ResetRefCount()
+    internal static void ResetPendingExitCode()
     {
         _pendingExitCode = 0;
     }
 
-    internal static void ClearPendingFlag()
+    internal static void ClearIsInitialized()
     {
         _isInitialized = false;
     }
 
-    internal static void ResetProgressDc()
+    internal static void ResetDefaultAppDomainProgress()
     {
-        _progressC = NativeModule.Progress.NotStarted;
+        _defaultAppDomainProgress = NativeModule.Progress.NotStarted;
     }
 
-    internal static void ResetProgressCs()
+    internal static void ResetLockProgressA()
     {
         _lockProgressA = NativeModule.Progress.NotStarted;
     }
 
-    internal static void ResetProgressDe()
+    internal static void ResetUnloadRegistrationProgress()
     {
-        _progressD = NativeModule.Progress.NotStarted;
+        _unloadRegistrationProgress = NativeModule.Progress.NotStarted;
     }
 
-    internal static void ResetProgressCu()
+    internal static void ResetLockProgressB()
     {
         _lockProgressB = NativeModule.Progress.NotStarted;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe void FailDefaultAppDomainInit(NativeModule.LanguageSupport* languageSupport)
+    internal static unsafe void InitializeDefaultAppDomain(NativeModule.LanguageSupport* languageSupport)
     {
-        // The message is stored before fzn runs, so if fzn throws, the caught failure reports this
-        // phase's text through GetErrorMessage.
+        // The message is stored before StartDefaultDomain runs, so if StartDefaultDomain throws,
+        // the caught failure reports this phase's text through GetErrorMessage.
         SetErrorMessage((avy*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
 
-        fzn();
+        StartDefaultDomain();
     }
 
     [SecurityCritical]
@@ -644,19 +646,20 @@ internal partial class Module1
     [SecurityCritical]
     internal static unsafe int RunExitCallbacks(void* cookie)
     {
-        // Runs the exit callbacks, then clears ecx and edd. _cexit and the return to the
-        // uninitialized startup state happen only when eda was set, and clearing eda makes a
+        // Runs the exit callbacks, then clears _perProcessInitialized and _nativeInitialized.
+        // _cexit and the return to the uninitialized startup state happen only when
+        // _nativeInitializedByModule was set, and clearing _nativeInitializedByModule makes a
         // second call skip them.
         _exit_callback();
-        ecx = false;
-        if (eda)
+        _perProcessInitialized = false;
+        if (_nativeInitializedByModule)
         {
             _cexit();
             __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
 
-            eda = false;
+            _nativeInitializedByModule = false;
         }
-        edd = false;
+        _nativeInitialized = false;
 
         return 0;
     }
@@ -668,15 +671,15 @@ internal partial class Module1
     {
         // Runs at most once, and only when _initState is nonzero: the first caller swaps
         // _pendingExitCode from 0 to 1, and later callers see 1 and return. The app exit callback
-        // always runs, but gae runs only when this decrement brings ecy to zero, for example from
-        // 1 to 0.
+        // always runs, but UninitializeModule runs only when this decrement brings _loadCount to
+        // zero, for example from 1 to 0.
         if (_initState != 0 && Interlocked.Exchange(ref _pendingExitCode, 1) == 0)
         {
             bool shouldUninitialize;
-            shouldUninitialize = Interlocked.Decrement(ref ecy) == 0;
+            shouldUninitialize = Interlocked.Decrement(ref _loadCount) == 0;
             RunAppExitCallback();
             if (shouldUninitialize)
-                gae();
+                UninitializeModule();
         }
     }
 
@@ -685,18 +688,18 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void ReleaseUnloadReference(NativeModule.LanguageSupport* languageSupport, System.Exception innerException)
     {
-        // Undoes the ecy increment of a failed load. Any exception raised during this cleanup is
-        // rethrown as a nested load failure with innerException kept as the primary cause, so the
-        // first error is not lost.
+        // Undoes the _loadCount increment of a failed load. Any exception raised during this
+        // cleanup is rethrown as a nested load failure with innerException kept as the primary
+        // cause, so the first error is not lost.
         try
         {
             bool shouldUninitialize;
-            shouldUninitialize = Interlocked.Decrement(ref ecy) == 0;
+            shouldUninitialize = Interlocked.Decrement(ref _loadCount) == 0;
 
             RunAppExitCallback();
 
             if (shouldUninitialize)
-                gae();
+                UninitializeModule();
         }
         catch (System.Exception nestedException)
         {
@@ -728,8 +731,8 @@ internal partial class Module1
     [SecurityCritical]
     internal static unsafe void InitializeModuleLoad(NativeModule.LanguageSupport* languageSupport)
     {
-        // Records whether ecy was raised, so the catch blocks undo the count only when this call
-        // actually added to it.
+        // Records whether _loadCount was raised, so the catch blocks undo the count only when this
+        // call actually added to it.
         bool incremented = false;
 
         RuntimeHelpers.PrepareConstrainedRegions();
@@ -739,18 +742,19 @@ internal partial class Module1
 
             RuntimeHelpers.PrepareConstrainedRegions();
             // The increment and the flag are set together inside finally, which runs to
-            // completion, so incremented is true exactly when ecy was raised.
+            // completion, so incremented is true exactly when _loadCount was raised.
             try
             {
             }
             finally
             {
-                Interlocked.Increment(ref ecy);
+                Interlocked.Increment(ref _loadCount);
                 incremented = true;
             }
 
-            // gab does the actual load; any exception it throws reaches the handlers below.
-            gab(languageSupport);
+            // RunLoadPhases does the actual load; any exception it throws reaches the handlers
+            // below.
+            RunLoadPhases(languageSupport);
         }
         catch (System.Exception outerException)
         {
@@ -837,16 +841,16 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void SetStoredValue(object value)
     {
-        // Clears the cached pointer before gaq stores the new value.
+        // Clears the cached pointer before AllocStateLockHandle stores the new value.
         _exitHandlePointer = null;
-        gaq(value);
+        AllocStateLockHandle(value);
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HasStoredValue()
-        => gar() != null;
+        => GetStateLockObject() != null;
 
     [SecurityCritical]
     [DebuggerStepThrough]
@@ -867,11 +871,11 @@ internal partial class Module1
     internal static void DecrementStateRef()
     {
         _exitCount = _exitCount - 1;
-        // Reaching zero calls gas; for example, after two increments the second decrement triggers
-        // it.
+        // Reaching zero calls FreeStateLockHandle; for example, after two increments the second
+        // decrement triggers it.
         if (_exitCount == 0)
         {
-            gas();
+            FreeStateLockHandle();
         }
     }
 
@@ -879,16 +883,16 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static void EnterStateLock()
     {
-        // Locks on the object returned by gar(); the same thread must call ExitStateLock to
-        // release it.
-        Monitor.Enter(gar());
+        // Locks on the object returned by GetStateLockObject(); the same thread must call
+        // ExitStateLock to release it.
+        Monitor.Enter(GetStateLockObject());
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
     internal static void ExitStateLock()
     {
-        Monitor.Exit(gar());
+        Monitor.Exit(GetStateLockObject());
     }
 
     [SecurityCritical]
@@ -952,9 +956,9 @@ internal partial class Module1
         {
             System.IntPtr p;
             p = Marshal.AllocHGlobal(256);
-            efa = (delegate*<void>*)EncodePointer(p.ToPointer());
-            efe = efa;
-            efb = 256 / 8;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(p.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 256 / 8;
             status = 1;
         }
         return status;
@@ -1001,50 +1005,50 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Whether the module is initialized: gab sets it once the load phases have run, and gae
-    /// clears it when the last load lets go.
+    /// Whether the module is initialized: RunLoadPhases sets it once the load phases have run, and
+    /// UninitializeModule clears it when the last load lets go.
     /// </summary>
-    internal static bool ecv;
+    internal static bool _moduleInitialized;
 
     /// <summary>
     /// Whether the per-process initializers have run; RunExitCallbacks clears it. The module has
-    /// none (fzj), so nothing sets it.
+    /// none (HasPerProcessInitializers), so nothing sets it.
     /// </summary>
-    internal static bool ecx;
+    internal static bool _perProcessInitialized;
 
     /// <summary>
     /// Number of loads that hold the module: InitializeModuleLoad raises it, and an unload event
-    /// or a failed load lowers it; whichever brings it to zero runs gae.
+    /// or a failed load lowers it; whichever brings it to zero runs UninitializeModule.
     /// </summary>
-    internal static int ecy;
+    internal static int _loadCount;
 
     /// <summary>
     /// Whether this module started the native initializers itself, so that RunExitCallbacks must
-    /// run _cexit for them. The module has none (fzk), so nothing sets it.
+    /// run _cexit for them. The module has none (HasNativeInitializers), so nothing sets it.
     /// </summary>
-    internal static bool eda;
+    internal static bool _nativeInitializedByModule;
 
     /// <summary>
     /// Whether the native initializers have run; RunExitCallbacks clears it.
     /// </summary>
-    internal static bool edd;
+    internal static bool _nativeInitialized;
 
     /// <summary>
     /// Encoded start of the process exit list that _initatexit_m makes; _exit_callback runs and
     /// frees it. The list pointers are typed void* rather than delegate*&lt;void&gt;*: Mono aborts
     /// when a field or local has a pointer-to-function-pointer type.
     /// </summary>
-    internal static unsafe void* efa;
+    internal static unsafe void* __onexitbegin_m;
 
     /// <summary>
     /// Number of entries the process exit list has room for; zero when there is no list.
     /// </summary>
-    internal static ulong efb;
+    internal static ulong __exit_list_size;
 
     /// <summary>
     /// Encoded end of the process exit list: one past its last registered entry.
     /// </summary>
-    internal static unsafe void* efe;
+    internal static unsafe void* __onexitend_m;
 
     /// <summary>
     /// Nonzero once this load has finished its phases; OnUnloadEvent acts only then.
@@ -1062,14 +1066,14 @@ internal partial class Module1
     internal static bool _isInitialized;
 
     /// <summary>
-    /// Progress of the default-appdomain phase of gab.
+    /// Progress of the default-appdomain phase of RunLoadPhases.
     /// </summary>
-    internal static NativeModule.Progress _progressC;
+    internal static NativeModule.Progress _defaultAppDomainProgress;
 
     /// <summary>
-    /// Progress of the unload-registration phase of gab.
+    /// Progress of the unload-registration phase of RunLoadPhases.
     /// </summary>
-    internal static NativeModule.Progress _progressD;
+    internal static NativeModule.Progress _unloadRegistrationProgress;
 
     /// <summary>
     /// Progress of phases that run under the state lock; no phase of this file sets them, only
@@ -1141,33 +1145,33 @@ internal partial class Module1
     /// </summary>
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void gab(NativeModule.LanguageSupport* languageSupport)
+    internal static unsafe void RunLoadPhases(NativeModule.LanguageSupport* languageSupport)
     {
-        _progressC = NativeModule.Progress.Started;
-        FailDefaultAppDomainInit(languageSupport);
-        _progressC = NativeModule.Progress.Finished;
+        _defaultAppDomainProgress = NativeModule.Progress.Started;
+        InitializeDefaultAppDomain(languageSupport);
+        _defaultAppDomainProgress = NativeModule.Progress.Finished;
 
-        _progressD = NativeModule.Progress.Started;
+        _unloadRegistrationProgress = NativeModule.Progress.Started;
         RegisterUnloadEvents(languageSupport);
-        _progressD = NativeModule.Progress.Finished;
+        _unloadRegistrationProgress = NativeModule.Progress.Finished;
 
         Autodesk.Revit.Proxy.UI.IContextMenuCreatorBridgeCreator.create();
         Autodesk.Revit.Proxy.UI.IParamDefExternalButtonUIProviderBridgeCreator.create();
 
         _isInitialized = true;
-        ecv = true;
+        _moduleInitialized = true;
         _initState = 1;
     }
 
     /// <summary>
     /// Uninitializes the module once its last load lets go: runs the exit callbacks and clears
-    /// ecv.
+    /// _moduleInitialized.
     /// </summary>
     [SecurityCritical]
-    internal static unsafe void gae()
+    internal static unsafe void UninitializeModule()
     {
         RunExitCallbacks(null);
-        ecv = false;
+        _moduleInitialized = false;
     }
 
     /// <summary>
@@ -1176,7 +1180,7 @@ internal partial class Module1
     /// </summary>
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void gaq(object value)
+    internal static unsafe void AllocStateLockHandle(object value)
     {
         _exitHandlePointer = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
     }
@@ -1186,7 +1190,7 @@ internal partial class Module1
     /// </summary>
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe object gar()
+    internal static unsafe object GetStateLockObject()
     {
         if (_exitHandlePointer != null)
         {
@@ -1200,7 +1204,7 @@ internal partial class Module1
     /// </summary>
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void gas()
+    internal static unsafe void FreeStateLockHandle()
     {
         if (_exitHandlePointer != null)
         {
@@ -1236,15 +1240,15 @@ internal partial class Module1
     [SecurityCritical]
     internal static unsafe void _exit_callback()
     {
-        if (efb == 0)
+        if (__exit_list_size == 0)
         {
             return;
         }
-        void** begin = (void**)DecodePointer(efa);
-        void** end = (void**)DecodePointer(efe);
-        efa = null;
-        efe = null;
-        efb = 0;
+        void** begin = (void**)DecodePointer(__onexitbegin_m);
+        void** end = (void**)DecodePointer(__onexitend_m);
+        __onexitbegin_m = null;
+        __onexitend_m = null;
+        __exit_list_size = 0;
 
         RunExitList(begin, end);
     }

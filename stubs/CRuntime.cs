@@ -40,7 +40,7 @@ internal partial class Module1
     /// <summary>
     /// Whether the module has per-process initializers: it has none.
     /// </summary>
-    internal static bool fzj()
+    internal static bool HasPerProcessInitializers()
     {
         return false;
     }
@@ -48,7 +48,7 @@ internal partial class Module1
     /// <summary>
     /// Whether the module has native initializers: it has none.
     /// </summary>
-    internal static bool fzk()
+    internal static bool HasNativeInitializers()
     {
         return false;
     }
@@ -56,7 +56,7 @@ internal partial class Module1
     /// <summary>
     /// Starts the module in the default appdomain: nothing to start in this stand-in.
     /// </summary>
-    internal static void fzn()
+    internal static void StartDefaultDomain()
     {
     }
 }

@@ -39,13 +39,13 @@ namespace Program.Tests
             }
             catch (Exception e)
             {
-                Assert.Equal(Progress.Started, Module1._progressD);
+                Assert.Equal(Progress.Started, Module1._unloadRegistrationProgress);
                 return e;
             }
             finally
             {
                 ModuleUninitializer._ModuleUninitializer = handlers;
-                Module1._progressD = Progress.Finished;
+                Module1._unloadRegistrationProgress = Progress.Finished;
                 Module1.FreeHandle(&support);
             }
         }
@@ -56,9 +56,9 @@ namespace Program.Tests
             Assert.True(Module1.IsInitialized());
             Assert.True(Module1._isInitialized);
             Assert.Equal(1, Module1._initState);
-            Assert.Equal(1, Module1.ecy);
-            Assert.Equal(Progress.Finished, Module1._progressC);
-            Assert.Equal(Progress.Finished, Module1._progressD);
+            Assert.Equal(1, Module1._loadCount);
+            Assert.Equal(Progress.Finished, Module1._defaultAppDomainProgress);
+            Assert.Equal(Progress.Finished, Module1._unloadRegistrationProgress);
             Assert.Single(ModuleUninitializer._ModuleUninitializer.OfType<EventHandler>(),
                 h => h.Method.Name == nameof(Module1.OnUnloadEvent));
         }
@@ -68,17 +68,17 @@ namespace Program.Tests
         {
             LanguageSupport support = default;
             Module1.AllocateHandle(&support);
-            Module1.FailDefaultAppDomainInit(&support);
+            Module1.InitializeDefaultAppDomain(&support);
             Assert.Equal("The C++ module failed to load while attempting to initialize the default appdomain.\n",
                 Module1.GetErrorMessage((avy*)&support));
             Module1.FreeHandle(&support);
 
-            int count = Module1.ecy;
+            int count = Module1._loadCount;
             Exception failure = FailLoad();
             Assert.IsType<ModuleLoadException>(failure);
             Assert.Equal(Registration, failure.Message);
             Assert.IsType<NullReferenceException>(failure.InnerException);
-            Assert.Equal(count, Module1.ecy);
+            Assert.Equal(count, Module1._loadCount);
 
             // Giving the count back runs the app-domain exit list; an entry that throws there
             // becomes the nested failure, and the list is still freed with its lock count.
@@ -88,47 +88,47 @@ namespace Program.Tests
             Assert.Equal(ModuleLoadException.Nested, nested.Message);
             Assert.IsType<NullReferenceException>(nested.InnerException);
             Assert.Same(s_exitFailure, nested.NestedException);
-            Assert.Equal(count, Module1.ecy);
+            Assert.Equal(count, Module1._loadCount);
             Assert.Equal(0ul, Module1.__exit_list_size_app_domain);
-            Assert.Null(Module1.gar());
+            Assert.Null(Module1.GetStateLockObject());
         }
 
         [Fact]
         public void UnloadEventActsOnceAndUninitializesOnlyWhenTheLastLoadLetsGo()
         {
-            int initState = Module1._initState, pending = Module1._pendingExitCode, count = Module1.ecy;
-            bool initialized = Module1.ecv;
+            int initState = Module1._initState, pending = Module1._pendingExitCode, count = Module1._loadCount;
+            bool initialized = Module1._moduleInitialized;
             s_ran = "";
             try
             {
                 Module1._initatexit_app_domain();
                 Assert.Equal(1, Module1._initatexit_m());
-                Assert.Equal(32ul, Module1.efb);
+                Assert.Equal(32ul, Module1.__exit_list_size);
                 Assert.Equal(32ul, Module1.__exit_list_size_app_domain);
                 AddExit(ref Module1.__onexitend_app_domain, &RanA);
                 AddExit(ref Module1.__onexitend_app_domain, &RanB);
-                AddExit(ref Module1.efe, &RanA);
+                AddExit(ref Module1.__onexitend_m, &RanA);
 
                 Module1._initState = 0;
                 Module1.OnUnloadEvent(null, EventArgs.Empty);
                 Assert.Equal("", s_ran);
 
                 Module1._initState = 1;
-                Module1.ecy = 2;
+                Module1._loadCount = 2;
                 Module1.OnUnloadEvent(null, EventArgs.Empty);
                 Module1.OnUnloadEvent(null, EventArgs.Empty);
                 Assert.Equal("ba", s_ran);
-                Assert.Equal(1, Module1.ecy);
+                Assert.Equal(1, Module1._loadCount);
                 Assert.True(Module1.IsInitialized());
-                Assert.Equal(32ul, Module1.efb);
+                Assert.Equal(32ul, Module1.__exit_list_size);
 
                 Module1._pendingExitCode = 0;
                 Module1.OnUnloadEvent(null, EventArgs.Empty);
                 Assert.Equal("baa", s_ran);
-                Assert.Equal(0, Module1.ecy);
+                Assert.Equal(0, Module1._loadCount);
                 Assert.False(Module1.IsInitialized());
-                Assert.Equal(0ul, Module1.efb);
-                Assert.Null(Module1.gar());
+                Assert.Equal(0ul, Module1.__exit_list_size);
+                Assert.Null(Module1.GetStateLockObject());
             }
             finally
             {
@@ -136,8 +136,8 @@ namespace Program.Tests
                 Module1._exit_callback();
                 Module1._initState = initState;
                 Module1._pendingExitCode = pending;
-                Module1.ecy = count;
-                Module1.ecv = initialized;
+                Module1._loadCount = count;
+                Module1._moduleInitialized = initialized;
             }
         }
 
@@ -150,7 +150,7 @@ namespace Program.Tests
                 Assert.True(Module1.IncrementAndCheck());
                 Module1.IncrementStateRef();
                 Assert.Equal(2, Module1._exitCount);
-                object lockObject = Module1.gar();
+                object lockObject = Module1.GetStateLockObject();
 
                 Assert.True(Module1.TryEnterStateLock());
                 Assert.True(System.Threading.Monitor.IsEntered(lockObject));
@@ -158,16 +158,16 @@ namespace Program.Tests
                 Assert.False(System.Threading.Monitor.IsEntered(lockObject));
 
                 Module1.DecrementStateRef();
-                Assert.Same(lockObject, Module1.gar());
+                Assert.Same(lockObject, Module1.GetStateLockObject());
                 Module1.DecrementStateRef();
                 Assert.Equal(0, Module1._exitCount);
-                Assert.Null(Module1.gar());
+                Assert.Null(Module1.GetStateLockObject());
                 Assert.False(Module1.TryExitStateLock());
             }
             finally
             {
                 Module1._exitCount = 0;
-                Module1.gas();
+                Module1.FreeStateLockHandle();
             }
         }
     }
