@@ -52,11 +52,11 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Forwards every argument unchanged to fuz.
+    /// Forwards every argument unchanged to ConstructClassPointerPiecewise.
     /// </summary>
     internal static unsafe void ConstructAt(arr* _Al, std.ash* _Ptr, std.piecewise_construct_t* tag, std.arp* first, std.IteratorState* second)
     {
-        fuz(_Al, _Ptr, tag, first, second);
+        ConstructClassPointerPiecewise(_Al, _Ptr, tag, first, second);
     }
 
     /// <summary>
@@ -139,11 +139,11 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Passes the same address to fvi under two different pointer types.
+    /// Passes the same address to ClearStringList under two different pointer types.
     /// </summary>
     internal static unsafe void ResetControlBlock(std.aqh* value)
     {
-        fvi((std.ari*)value, (asf*)value);
+        ClearStringList((std.ari*)value, (asf*)value);
     }
 
     internal static unsafe std.aqp* AllocateNodes(CoordinateSystems.aqo* allocator, ulong nObjects)
@@ -164,7 +164,7 @@ internal partial class Module1
 
     internal static unsafe void ConstructStringAt(asf* _Al, std.asv* _Ptr, AString* key, LinkLoadResult* result)
     {
-        fwa(_Al, _Ptr, key, result);
+        ConstructStringResultPair(_Al, _Ptr, key, result);
     }
 
     internal static unsafe void CopyHandle(std.arh** _Obj, std.arh** source)
@@ -235,7 +235,7 @@ internal partial class Module1
 
     internal static unsafe uint GetAllocatorSize(arr* _Al)
     {
-        return fwn(_Al);
+        return MaxTreeNodeCount(_Al);
     }
 
     internal static unsafe arr* CastToArrFromArm(std.arm* value)
@@ -261,8 +261,8 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsEqualString(std.atf* comparer, AString* _Left, AString* _Right)
     {
-        // The result depends entirely on ger; comparer plays no part in it.
-        return ger(_Left, _Right);
+        // The result depends entirely on NativeStringEquals; comparer plays no part in it.
+        return NativeStringEquals(_Left, _Right);
     }
 
     internal static unsafe std.arh** ReturnHandleSlot(std.arh** _Val)
@@ -293,12 +293,12 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Stores the pointer returned by fxg in the first 8 bytes of value, overwriting whatever was
-    /// there.
+    /// Stores the pointer returned by AllocateTreeHeadNode in the first 8 bytes of value,
+    /// overwriting whatever was there.
     /// </summary>
     internal static unsafe void InitializeArm(std.arm* value)
     {
-        *(long*)value = (long)fxg((arr*)value);
+        *(long*)value = (long)AllocateTreeHeadNode((arr*)value);
     }
 
     internal static unsafe std.atf* CastToAtfFromAtq(std.atq* value)
@@ -308,7 +308,7 @@ internal partial class Module1
 
     internal static unsafe uint GetControlBlockSize(asf* _Al)
     {
-        return fxj(_Al);
+        return MaxListNodeCount(_Al);
     }
 
     internal static unsafe asf* CastToAsfFromAqh(std.aqh* value)
@@ -344,12 +344,12 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same pattern as InitializeArm: the pointer returned by fxs overwrites the first 8 bytes of
-    /// value.
+    /// Same pattern as InitializeArm: the pointer returned by AllocateListHeadNode overwrites the
+    /// first 8 bytes of value.
     /// </summary>
     internal static unsafe void ResetAsf(std.aqh* value)
     {
-        *(long*)value = (long)fxs((asf*)value);
+        *(long*)value = (long)AllocateListHeadNode((asf*)value);
     }
 
     internal static unsafe std.arp* ReturnArpRef(std.arp* _Arg)
@@ -454,7 +454,7 @@ internal partial class Module1
         // passes that count for both buffers. The multiplication is unchecked, so counts of 2^62
         // or more wrap around.
         ulong byteCount = count * 4ul;
-        fyt(toObj, byteCount, fromObj, byteCount);
+        memcpy_s(toObj, byteCount, fromObj, byteCount);
     }
 
     internal static unsafe void NoOpUInt32Release(ulong A_0, void* A_1)
@@ -465,7 +465,7 @@ internal partial class Module1
     {
         // Same as CopyUInt32Elements but with 8 bytes per element, so 10 elements become 80 bytes.
         ulong byteCount = count * 8ul;
-        fyt(toObj, byteCount, fromObj, byteCount);
+        memcpy_s(toObj, byteCount, fromObj, byteCount);
     }
 
     internal static unsafe void NoOpUInt64Release(ulong A_0, void* A_1)
@@ -474,14 +474,14 @@ internal partial class Module1
 
     internal static unsafe ARuntimeClass* GetBaseClass(ARuntimeClass* pClass)
     {
-        return gfh(pClass);
+        return GetBaseRuntimeClass(pClass);
     }
 
     internal static unsafe void DisposeInvalidOperation(InvalidOperationException* exception)
     {
-        // Hands the exception to gcu through its ApplicationException view;
+        // Hands the exception to DestroyNativeException through its ApplicationException view;
         // DisposeExternalApplication does the same for its own type.
-        gcu((ApplicationException*)exception);
+        DestroyNativeException((ApplicationException*)exception);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -493,7 +493,7 @@ internal partial class Module1
 
     internal static unsafe void DisposeExternalApplication(ExternalApplicationException* exception)
     {
-        gcu((ApplicationException*)exception);
+        DestroyNativeException((ApplicationException*)exception);
     }
 
     internal static unsafe void delete(void* A_0, void* A_1, e.__clr_placement_new_t A_2)

@@ -59,7 +59,7 @@ internal partial class Module1
     /// <summary>
     /// Checked copy: fails when the source is larger than the destination.
     /// </summary>
-    internal static unsafe void fyt(void* dst, ulong dstBytes, void* src, ulong srcBytes)
+    internal static unsafe void memcpy_s(void* dst, ulong dstBytes, void* src, ulong srcBytes)
     {
         Buffer.MemoryCopy(src, dst, (long)dstBytes, (long)srcBytes);
     }

@@ -68,7 +68,7 @@ internal partial class Module1
     /// <summary>
     /// Whether the two strings have the same characters.
     /// </summary>
-    internal static unsafe bool ger(AString* left, AString* right)
+    internal static unsafe bool NativeStringEquals(AString* left, AString* right)
     {
         return new string((char*)GetNativeStringChars(left)) == new string((char*)GetNativeStringChars(right));
     }
