@@ -124,8 +124,8 @@ internal unsafe static class Example
         Console.WriteLine("7. GC-handle boxes");
         NativeHandle handle;
         Module1.AllocGcHandle(&handle, "boxed");
-        NativeBoxA copy;
-        Module1.CopyGcHandle(&copy, (NativeBoxA*)&handle);
+        GcHandleBox copy;
+        Module1.CopyGcHandle(&copy, (GcHandleBox*)&handle);
         Console.WriteLine($"  copy reaches: {GCHandle.FromIntPtr(*(IntPtr*)&copy).Target}");
         NativeHandle.Release(&handle);
         Module1.FreeGcHandle(&copy);

@@ -22,7 +22,7 @@ internal partial class Module1
     /// tuple, so the call can be chained; StoreExactClassPointer and StoreIterClassPointer use the
     /// same pattern, and LoadClassPointer reads the value back.
     /// </summary>
-    internal static unsafe std.arp* StoreClassPointer(std.arp* tuple, ARuntimeClass** _This_arg)
+    internal static unsafe std.ClassPointerTuple* StoreClassPointer(std.ClassPointerTuple* tuple, ARuntimeClass** _This_arg)
     {
         *(long*)tuple = (long)_This_arg;
         return tuple;
@@ -31,7 +31,7 @@ internal partial class Module1
     /// <summary>
     /// Returns its argument unchanged, as do the other Return* helpers in this file.
     /// </summary>
-    internal static unsafe std.ash* ReturnSentinel(std.ash* _Val)
+    internal static unsafe std.ClassTreeValue* ReturnClassTreeValue(std.ClassTreeValue* _Val)
     {
         return _Val;
     }
@@ -41,7 +41,7 @@ internal partial class Module1
         return _Arg;
     }
 
-    internal static unsafe std.arp* ReturnClassPointer(std.arp* _Arg)
+    internal static unsafe std.ClassPointerTuple* ReturnClassPointer(std.ClassPointerTuple* _Arg)
     {
         return _Arg;
     }
@@ -54,7 +54,7 @@ internal partial class Module1
     /// <summary>
     /// Forwards every argument unchanged to ConstructClassPointerPiecewise.
     /// </summary>
-    internal static unsafe void ConstructAt(arr* _Al, std.ash* _Ptr, std.piecewise_construct_t* tag, std.arp* first, std.IteratorState* second)
+    internal static unsafe void ConstructAt(ClassTreeAllocator* _Al, std.ClassTreeValue* _Ptr, std.piecewise_construct_t* tag, std.ClassPointerTuple* first, std.IteratorState* second)
     {
         ConstructClassPointerPiecewise(_Al, _Ptr, tag, first, second);
     }
@@ -93,16 +93,16 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void DestroyAt(arr* _Al, std.ash* _Ptr)
+    internal static unsafe void DestroyAt(ClassTreeAllocator* _Al, std.ClassTreeValue* _Ptr)
     {
     }
 
-    internal static unsafe std.asa* ReturnAsaValue(std.asa* _Val)
+    internal static unsafe std.ClassTreeData* ReturnClassTreeData(std.ClassTreeData* _Val)
     {
         return _Val;
     }
 
-    internal static unsafe std.ari* ReturnAriValue(std.ari* _Val)
+    internal static unsafe std.StringList* ReturnStringList(std.StringList* _Val)
     {
         return _Val;
     }
@@ -112,38 +112,38 @@ internal partial class Module1
         return _Val;
     }
 
-    internal static unsafe arr* CastToAllocator(std.asm* value)
+    internal static unsafe ClassTreeAllocator* CastToAllocator(std.asm* value)
     {
-        return (arr*)value;
+        return (ClassTreeAllocator*)value;
     }
 
-    internal static unsafe std.asa* CastToAsaFromArm(std.arm* value)
+    internal static unsafe std.ClassTreeData* CastToClassTreeData(std.ClassTreePair* value)
     {
-        return (std.asa*)value;
+        return (std.ClassTreeData*)value;
     }
 
-    internal static unsafe std.asn* CastToAsnFromArm(std.arm* value)
+    internal static unsafe std.ClassPointerLess* CastToClassPointerLess(std.ClassTreePair* value)
     {
-        return (std.asn*)value;
+        return (std.ClassPointerLess*)value;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsLessThanPointer(std.asn* comparer, ARuntimeClass** _Left, ARuntimeClass** _Right)
+    internal static unsafe bool IsLessThanPointer(std.ClassPointerLess* comparer, ARuntimeClass** _Left, ARuntimeClass** _Right)
     {
         return (ulong)(*(long*)_Left) < (ulong)(*(long*)_Right);
     }
 
-    internal static unsafe asf* CastToAsf(std.aqh* value)
+    internal static unsafe StringListAllocator* CastToStringListAllocator(std.StringListPair* value)
     {
-        return (asf*)value;
+        return (StringListAllocator*)value;
     }
 
     /// <summary>
     /// Passes the same address to ClearStringList under two different pointer types.
     /// </summary>
-    internal static unsafe void ResetControlBlock(std.aqh* value)
+    internal static unsafe void ClearStringListPair(std.StringListPair* value)
     {
-        ClearStringList((std.ari*)value, (asf*)value);
+        ClearStringList((std.StringList*)value, (StringListAllocator*)value);
     }
 
     internal static unsafe std.aqp* AllocateNodes(CoordinateSystems.aqo* allocator, ulong nObjects)
@@ -152,17 +152,17 @@ internal partial class Module1
         return (std.aqp*)AllocateNativeMemory(nObjects, 16ul);
     }
 
-    internal static unsafe AString* CastToStringValue(std.asv* _Val)
+    internal static unsafe AString* CastToStringValue(std.StringListValue* _Val)
     {
         return (AString*)_Val;
     }
 
-    internal static unsafe std.asv* ReturnAsvValue(std.asv* _Val)
+    internal static unsafe std.StringListValue* ReturnStringListValue(std.StringListValue* _Val)
     {
         return _Val;
     }
 
-    internal static unsafe void ConstructStringAt(asf* _Al, std.asv* _Ptr, AString* key, LinkLoadResult* result)
+    internal static unsafe void ConstructStringAt(StringListAllocator* _Al, std.StringListValue* _Ptr, AString* key, LinkLoadResult* result)
     {
         ConstructStringResultPair(_Al, _Ptr, key, result);
     }
@@ -182,7 +182,7 @@ internal partial class Module1
         return _Arg;
     }
 
-    internal static unsafe std.arp* StoreExactClassPointer(std.arp* tuple, std._Exact_args_t __unnamed000, ARuntimeClass** _This_arg)
+    internal static unsafe std.ClassPointerTuple* StoreExactClassPointer(std.ClassPointerTuple* tuple, std._Exact_args_t __unnamed000, ARuntimeClass** _This_arg)
     {
         *(long*)tuple = (long)_This_arg;
         return tuple;
@@ -208,7 +208,7 @@ internal partial class Module1
         return _Location;
     }
 
-    internal static unsafe void DestroyNoOp(arr* allocator, std.ash* pointer)
+    internal static unsafe void DestroyNoOp(ClassTreeAllocator* allocator, std.ClassTreeValue* pointer)
     {
     }
 
@@ -223,43 +223,43 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe std.asa* ReturnAsaRef(std.asa* _Val)
+    internal static unsafe std.ClassTreeData* ReturnClassTreeDataRef(std.ClassTreeData* _Val)
     {
         return _Val;
     }
 
-    internal static unsafe std.asn* CastToAsnFromAtd(std.atd* value)
+    internal static unsafe std.ClassPointerLess* CastToClassPointerLessFromAtd(std.atd* value)
     {
-        return (std.asn*)value;
+        return (std.ClassPointerLess*)value;
     }
 
-    internal static unsafe uint GetAllocatorSize(arr* _Al)
+    internal static unsafe uint GetClassTreeAllocatorMaxSize(ClassTreeAllocator* _Al)
     {
         return MaxTreeNodeCount(_Al);
     }
 
-    internal static unsafe arr* CastToArrFromArm(std.arm* value)
+    internal static unsafe ClassTreeAllocator* CastToClassTreeAllocator(std.ClassTreePair* value)
     {
-        return (arr*)value;
+        return (ClassTreeAllocator*)value;
     }
 
-    internal static unsafe asf* CastToAsfFromAte(std.ate* value)
+    internal static unsafe StringListAllocator* CastToStringListAllocatorFromAte(std.ate* value)
     {
-        return (asf*)value;
+        return (StringListAllocator*)value;
     }
 
-    internal static unsafe std.ari* CastToAriFromAqh(std.aqh* value)
+    internal static unsafe std.StringList* CastToStringList(std.StringListPair* value)
     {
-        return (std.ari*)value;
+        return (std.StringList*)value;
     }
 
-    internal static unsafe std.atf* CastToAtfFromAqh(std.aqh* value)
+    internal static unsafe std.StringEqualTo* CastToStringEqualTo(std.StringListPair* value)
     {
-        return (std.atf*)value;
+        return (std.StringEqualTo*)value;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsEqualString(std.atf* comparer, AString* _Left, AString* _Right)
+    internal static unsafe bool IsEqualString(std.StringEqualTo* comparer, AString* _Left, AString* _Right)
     {
         // The result depends entirely on NativeStringEquals; comparer plays no part in it.
         return NativeStringEquals(_Left, _Right);
@@ -276,47 +276,47 @@ internal partial class Module1
         return _Location;
     }
 
-    internal static unsafe std.ati* StoreIterClassPointer(std.ati* iterator, ARuntimeClass** _Arg)
+    internal static unsafe std.ClassPointerIterator* StoreIterClassPointer(std.ClassPointerIterator* iterator, ARuntimeClass** _Arg)
     {
         *(long*)iterator = (long)_Arg;
         return iterator;
     }
 
-    internal static unsafe std.ari* ReturnAriRef(std.ari* _Val)
+    internal static unsafe std.StringList* ReturnStringListRef(std.StringList* _Val)
     {
         return _Val;
     }
 
-    internal static unsafe arr* CastToArrFromAsm(std.asm* value)
+    internal static unsafe ClassTreeAllocator* CastToClassTreeAllocatorFromAsm(std.asm* value)
     {
-        return (arr*)value;
+        return (ClassTreeAllocator*)value;
     }
 
     /// <summary>
     /// Stores the pointer returned by AllocateTreeHeadNode in the first 8 bytes of value,
     /// overwriting whatever was there.
     /// </summary>
-    internal static unsafe void InitializeArm(std.arm* value)
+    internal static unsafe void InitializeClassTreePair(std.ClassTreePair* value)
     {
-        *(long*)value = (long)AllocateTreeHeadNode((arr*)value);
+        *(long*)value = (long)AllocateTreeHeadNode((ClassTreeAllocator*)value);
     }
 
-    internal static unsafe std.atf* CastToAtfFromAtq(std.atq* value)
+    internal static unsafe std.StringEqualTo* CastToStringEqualToFromAtq(std.atq* value)
     {
-        return (std.atf*)value;
+        return (std.StringEqualTo*)value;
     }
 
-    internal static unsafe uint GetControlBlockSize(asf* _Al)
+    internal static unsafe uint GetStringListAllocatorMaxSize(StringListAllocator* _Al)
     {
         return MaxListNodeCount(_Al);
     }
 
-    internal static unsafe asf* CastToAsfFromAqh(std.aqh* value)
+    internal static unsafe StringListAllocator* CastToStringListAllocatorAlt(std.StringListPair* value)
     {
-        return (asf*)value;
+        return (StringListAllocator*)value;
     }
 
-    internal static unsafe ARuntimeClass** LoadClassPointer(std.arp* _Tuple)
+    internal static unsafe ARuntimeClass** LoadClassPointer(std.ClassPointerTuple* _Tuple)
     {
         return (ARuntimeClass**)(*(long*)_Tuple);
     }
@@ -328,7 +328,7 @@ internal partial class Module1
         return (std.arh*)oldValue;
     }
 
-    internal static unsafe std.asn* ReturnAsnRef(std.asn* _Arg)
+    internal static unsafe std.ClassPointerLess* ReturnClassPointerLessRef(std.ClassPointerLess* _Arg)
     {
         return _Arg;
     }
@@ -338,21 +338,21 @@ internal partial class Module1
         return _Arg;
     }
 
-    internal static unsafe asf* CastToAsfFromAteAlt(std.ate* value)
+    internal static unsafe StringListAllocator* CastToStringListAllocatorFromAteAlt(std.ate* value)
     {
-        return (asf*)value;
+        return (StringListAllocator*)value;
     }
 
     /// <summary>
-    /// Same pattern as InitializeArm: the pointer returned by AllocateListHeadNode overwrites the
-    /// first 8 bytes of value.
+    /// Same pattern as InitializeClassTreePair: the pointer returned by AllocateListHeadNode
+    /// overwrites the first 8 bytes of value.
     /// </summary>
-    internal static unsafe void ResetAsf(std.aqh* value)
+    internal static unsafe void ResetStringListPair(std.StringListPair* value)
     {
-        *(long*)value = (long)AllocateListHeadNode((asf*)value);
+        *(long*)value = (long)AllocateListHeadNode((StringListAllocator*)value);
     }
 
-    internal static unsafe std.arp* ReturnArpRef(std.arp* _Arg)
+    internal static unsafe std.ClassPointerTuple* ReturnClassPointerTupleRef(std.ClassPointerTuple* _Arg)
     {
         return _Arg;
     }
@@ -369,12 +369,12 @@ internal partial class Module1
         *(long*)_Obj = *(long*)source;
     }
 
-    internal static unsafe std.atf* ReturnAtfRef(std.atf* _Arg)
+    internal static unsafe std.StringEqualTo* ReturnStringEqualToRef(std.StringEqualTo* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe arr* ReturnArrRef(arr* value)
+    internal static unsafe ClassTreeAllocator* ReturnClassTreeAllocatorRef(ClassTreeAllocator* value)
     {
         return value;
     }
@@ -390,7 +390,7 @@ internal partial class Module1
         *(long*)_Obj = *(long*)source;
     }
 
-    internal static unsafe asf* ReturnAsfRef(asf* value)
+    internal static unsafe StringListAllocator* ReturnStringListAllocatorRef(StringListAllocator* value)
     {
         return value;
     }
@@ -621,7 +621,7 @@ internal partial class Module1
     {
         // The message is stored before StartDefaultDomain runs, so if StartDefaultDomain throws,
         // the caught failure reports this phase's text through GetErrorMessage.
-        SetErrorMessage((avy*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        SetErrorMessage((LoadMessageHandle*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
 
         StartDefaultDomain();
     }
@@ -632,7 +632,7 @@ internal partial class Module1
     {
         // The message is stored first so that a failure during handler registration reports this
         // phase.
-        SetErrorMessage((avy*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
+        SetErrorMessage((LoadMessageHandle*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
 
         RegisterUnloadHandler(new System.EventHandler(OnUnloadEvent));
     }
@@ -716,14 +716,14 @@ internal partial class Module1
     {
         // Gives the slot in languageSupport a fresh GCHandle. Every SetErrorMessage and
         // GetErrorMessage call needs this slot allocated first, and FreeHandle releases it.
-        AllocGCHandle((avy*)languageSupport);
+        AllocGCHandle((LoadMessageHandle*)languageSupport);
         return languageSupport;
     }
 
     [SecurityCritical]
     internal static unsafe void FreeHandle(NativeModule.LanguageSupport* languageSupport)
     {
-        FreeGCHandle((avy*)languageSupport);
+        FreeGCHandle((LoadMessageHandle*)languageSupport);
     }
 
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
@@ -738,7 +738,7 @@ internal partial class Module1
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            SetErrorMessage((avy*)languageSupport, "The C++ module failed to load.\n");
+            SetErrorMessage((LoadMessageHandle*)languageSupport, "The C++ module failed to load.\n");
 
             RuntimeHelpers.PrepareConstrainedRegions();
             // The increment and the flag are set together inside finally, which runs to
@@ -764,7 +764,7 @@ internal partial class Module1
             {
                 ReleaseUnloadReference(languageSupport, outerException);
             }
-            ThrowLoadFailure(GetErrorMessage((avy*)languageSupport), outerException);
+            ThrowLoadFailure(GetErrorMessage((LoadMessageHandle*)languageSupport), outerException);
         }
         catch
         {
@@ -774,12 +774,12 @@ internal partial class Module1
             {
                 ReleaseUnloadReference(languageSupport, null);
             }
-            ThrowLoadFailure(GetErrorMessage((avy*)languageSupport), (System.Exception)null);
+            ThrowLoadFailure(GetErrorMessage((LoadMessageHandle*)languageSupport), (System.Exception)null);
         }
     }
 
     [SecuritySafeCritical]
-    internal static unsafe string GetErrorMessage(avy* handleSlot)
+    internal static unsafe string GetErrorMessage(LoadMessageHandle* handleSlot)
     {
         // The slot holds the GCHandle's IntPtr as an 8-byte value; the target is cast to string,
         // so it must be a string or null.
@@ -790,7 +790,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe avy* SetErrorMessage(avy* handleSlot, string message)
+    internal static unsafe LoadMessageHandle* SetErrorMessage(LoadMessageHandle* handleSlot, string message)
     {
         System.IntPtr handlePointer = new System.IntPtr(*(long*)handleSlot);
         GCHandle gch = (GCHandle)handlePointer;
@@ -801,7 +801,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FreeGCHandle(avy* handleSlot)
+    internal static unsafe void FreeGCHandle(LoadMessageHandle* handleSlot)
     {
         System.IntPtr handlePointer = new System.IntPtr(*(long*)handleSlot);
         GCHandle gch = (GCHandle)handlePointer;
@@ -814,7 +814,7 @@ internal partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static unsafe avy* AllocGCHandle(avy* handleSlot)
+    internal static unsafe LoadMessageHandle* AllocGCHandle(LoadMessageHandle* handleSlot)
     {
         // Allocates a normal-strength handle with a null target; SetErrorMessage fills in the
         // message later.

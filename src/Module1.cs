@@ -16,7 +16,7 @@ internal partial class Module1
 
   [SecurityCritical]
   [DebuggerStepThrough]
-  internal static unsafe void FreeGcHandle(NativeBoxA* h)
+  internal static unsafe void FreeGcHandle(GcHandleBox* h)
   {
     IntPtr num = new IntPtr(*(long*) (int*) h);
     IntPtr intPtr = num;
@@ -29,9 +29,9 @@ internal partial class Module1
   }
 
   [SpecialName]
-  internal static unsafe NativeBoxA* CopyGcHandle(
-    NativeBoxA* h,
-    NativeBoxA* r)
+  internal static unsafe GcHandleBox* CopyGcHandle(
+    GcHandleBox* h,
+    GcHandleBox* r)
   {
     IntPtr num1 = new IntPtr(*(long*) (int*) r);
     IntPtr intPtr;
@@ -43,8 +43,8 @@ internal partial class Module1
     return h;
   }
 
-  internal static unsafe NativeBoxA* AllocTypeGcHandle(
-    NativeBoxA* h,
+  internal static unsafe GcHandleBox* AllocTypeGcHandle(
+    GcHandleBox* h,
     Type t)
   {
     IntPtr num = (IntPtr) GCHandle.Alloc((object) t);

@@ -31,28 +31,28 @@ internal struct RevitFileInfoIteratorSource
 
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 [NativeCppClass]
-internal struct NativeBoxA
+internal struct GcHandleBox
 {
 	private long handle;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 [NativeCppClass]
-internal struct arr
+internal struct ClassTreeAllocator
 {
 	private long storage;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 [NativeCppClass]
-internal struct asf
+internal struct StringListAllocator
 {
 	private long storage;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 [NativeCppClass]
-internal struct avy
+internal struct LoadMessageHandle
 {
 	private long handle;
 }

@@ -16,7 +16,7 @@ internal partial class Module1
     /// Constructs the value at _Ptr piecewise: the runtime class pointer that first refers to,
     /// and nothing from the empty second.
     /// </summary>
-    internal static unsafe void ConstructClassPointerPiecewise(arr* _Al, std.ash* _Ptr, std.piecewise_construct_t* tag, std.arp* first, std.IteratorState* second)
+    internal static unsafe void ConstructClassPointerPiecewise(ClassTreeAllocator* _Al, std.ClassTreeValue* _Ptr, std.piecewise_construct_t* tag, std.ClassPointerTuple* first, std.IteratorState* second)
     {
         *(ARuntimeClass**)_Ptr = *LoadClassPointer(first);
     }
@@ -25,7 +25,7 @@ internal partial class Module1
     /// Resets the list whose head node list holds: destroys and frees every node after the head
     /// and links the head back to itself.
     /// </summary>
-    internal static unsafe void ClearStringList(std.ari* list, asf* _Al)
+    internal static unsafe void ClearStringList(std.StringList* list, StringListAllocator* _Al)
     {
         byte* head = *(byte**)list;
         byte* node = *(byte**)head;
@@ -43,7 +43,7 @@ internal partial class Module1
     /// <summary>
     /// Constructs the string/result pair at _Ptr: a copy of key's characters, then result.
     /// </summary>
-    internal static unsafe void ConstructStringResultPair(asf* _Al, std.asv* _Ptr, AString* key, LinkLoadResult* result)
+    internal static unsafe void ConstructStringResultPair(StringListAllocator* _Al, std.StringListValue* _Ptr, AString* key, LinkLoadResult* result)
     {
         *(void**)_Ptr = null;
         ConvertStringToNative(new string((char*)GetNativeStringChars(key)), (AString*)_Ptr, default);
@@ -53,7 +53,7 @@ internal partial class Module1
     /// <summary>
     /// The largest number of tree nodes the allocator can hand out.
     /// </summary>
-    internal static unsafe uint MaxTreeNodeCount(arr* _Al)
+    internal static unsafe uint MaxTreeNodeCount(ClassTreeAllocator* _Al)
     {
         return (uint)(uint.MaxValue / StdTreeNodeSize);
     }
@@ -61,7 +61,7 @@ internal partial class Module1
     /// <summary>
     /// Allocates the head node of an empty tree: its links point at itself, it is black and nil.
     /// </summary>
-    internal static unsafe void* AllocateTreeHeadNode(arr* _Al)
+    internal static unsafe void* AllocateTreeHeadNode(ClassTreeAllocator* _Al)
     {
         byte* head = (byte*)@new(StdTreeNodeSize);
         *(byte**)head = head;
@@ -75,7 +75,7 @@ internal partial class Module1
     /// <summary>
     /// The largest number of list nodes the allocator can hand out.
     /// </summary>
-    internal static unsafe uint MaxListNodeCount(asf* _Al)
+    internal static unsafe uint MaxListNodeCount(StringListAllocator* _Al)
     {
         return (uint)(uint.MaxValue / StdListNodeSize);
     }
@@ -83,7 +83,7 @@ internal partial class Module1
     /// <summary>
     /// Allocates the head node of an empty list: its next and prev point at itself.
     /// </summary>
-    internal static unsafe void* AllocateListHeadNode(asf* _Al)
+    internal static unsafe void* AllocateListHeadNode(StringListAllocator* _Al)
     {
         byte* head = (byte*)@new(StdListNodeSize);
         *(byte**)head = head;

@@ -70,7 +70,7 @@ namespace Program.Tests
             Module1.AllocateHandle(&support);
             Module1.InitializeDefaultAppDomain(&support);
             Assert.Equal("The C++ module failed to load while attempting to initialize the default appdomain.\n",
-                Module1.GetErrorMessage((avy*)&support));
+                Module1.GetErrorMessage((LoadMessageHandle*)&support));
             Module1.FreeHandle(&support);
 
             int count = Module1._loadCount;

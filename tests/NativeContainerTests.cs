@@ -24,7 +24,7 @@ public unsafe class NativeContainerTests
     [Fact]
     public void CopiedGcHandlesReachTheSameObjectAndOutliveTheOriginal()
     {
-        NativeBoxA box = default, copy = default;
+        GcHandleBox box = default, copy = default;
         AllocTypeGcHandle(&box, typeof(string));
         CopyGcHandle(&copy, &box);
         Assert.NotEqual(*(long*)&box, *(long*)&copy);

@@ -14,12 +14,12 @@ internal struct NativeValueBox
 		NativeValueBox* ptr = destination;
 		if (ptr != null)
 		{
-			Module1.CopyGcHandle((NativeBoxA*)ptr, (NativeBoxA*)source);
+			Module1.CopyGcHandle((GcHandleBox*)ptr, (GcHandleBox*)source);
 		}
 	}
 
 	public unsafe static void Destroy(NativeValueBox* box)
 	{
-		Module1.FreeGcHandle((NativeBoxA*)box);
+		Module1.FreeGcHandle((GcHandleBox*)box);
 	}
 }

@@ -126,7 +126,7 @@ namespace std
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     [NativeCppClass]
-    internal struct aqh
+    internal struct StringListPair
     {
         private long _payload;
     }
@@ -147,14 +147,14 @@ namespace std
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     [NativeCppClass]
-    internal struct ari
+    internal struct StringList
     {
         private long _payload;
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     [NativeCppClass]
-    internal struct arm
+    internal struct ClassTreePair
     {
         private long _payload;
     }
@@ -168,21 +168,21 @@ namespace std
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     [NativeCppClass]
-    internal struct arp
+    internal struct ClassPointerTuple
     {
         private long _payload;
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     [NativeCppClass]
-    internal struct asa
+    internal struct ClassTreeData
     {
         private long _payload;
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     [NativeCppClass]
-    internal struct ash
+    internal struct ClassTreeValue
     {
         private long _payload;
     }
@@ -196,14 +196,14 @@ namespace std
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     [NativeCppClass]
-    internal struct asn
+    internal struct ClassPointerLess
     {
         private long _payload;
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     [NativeCppClass]
-    internal struct asv
+    internal struct StringListValue
     {
         private long _payload;
     }
@@ -224,14 +224,14 @@ namespace std
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     [NativeCppClass]
-    internal struct atf
+    internal struct StringEqualTo
     {
         private long _payload;
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     [NativeCppClass]
-    internal struct ati
+    internal struct ClassPointerIterator
     {
         private long _payload;
     }
