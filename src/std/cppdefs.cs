@@ -1,10 +1,10 @@
 /*
  * Wraps native notification and web-service objects in managed classes. AToastNotificationProxy
- * either owns a native object outright or reaches one through a ToastNotificationHandle, and it
- * looks up whichever source is available on every use. Each handle class keeps one native link
+ * either owns a native object outright or reaches one through an AToastNotificationWeakReference,
+ * and looks up whichever source is available on every use. Each weak reference keeps one native link
  * pointer: assign creates it, getValidPtr resolves and checks it, and deleteWeakPointer deletes
  * it. Both the Dispose and finalizer paths call deleteWeakPointer. Ownership decides how memory is
- * released: owned objects are destroyed directly, while the handles delete only their link.
+ * released: owned objects are destroyed directly; the weak references delete only their link.
  */
 using System;
 using System.Runtime.CompilerServices;
@@ -32,7 +32,7 @@ namespace Autodesk.Revit.Proxy.UI
         /// <summary>
         /// Weak link that is used whenever m_pOwnedObject is null.
         /// </summary>
-        protected readonly ToastNotificationHandle m_wpRefObject;
+        protected readonly AToastNotificationWeakReference m_wpRefObject;
 
         /// <summary>
         /// Native object this proxy owns and must free; it is null when the proxy reaches its
@@ -42,7 +42,7 @@ namespace Autodesk.Revit.Proxy.UI
 
         unsafe internal AToastNotificationProxy(AToastNotification* pObject, [MarshalAs(UnmanagedType.U1)] bool owned)
         {
-            m_wpRefObject = new ToastNotificationHandle();
+            m_wpRefObject = new AToastNotificationWeakReference();
             if (owned)
             {
                 m_pOwnedObject = pObject;
@@ -187,11 +187,11 @@ namespace Autodesk.Revit.Proxy.UI
 
 namespace Autodesk.Revit
 {
-    class ToastNotificationHandle : IDisposable
+    class AToastNotificationWeakReference : IDisposable
     {
         unsafe private ToastNotificationLink* m_weakPtr;
 
-        unsafe internal ToastNotificationHandle()
+        unsafe internal AToastNotificationWeakReference()
         {
             m_weakPtr = default;
         }
@@ -201,7 +201,7 @@ namespace Autodesk.Revit
             deleteWeakPointer();
         }
 
-        ~ToastNotificationHandle()
+        ~AToastNotificationWeakReference()
         {
             deleteWeakPointer();
         }
@@ -342,8 +342,8 @@ namespace Autodesk.Revit
 
         unsafe internal AdWebServicesBaseUI* getValidPtr()
         {
-            // Same lookup as ToastNotificationHandle.getValidPtr, but the resolved pointer is
-            // treated as AdWebServicesBaseUI.
+            // Same lookup as AToastNotificationWeakReference.getValidPtr, but the resolved pointer
+            // is treated as AdWebServicesBaseUI.
             Module1.validateManagedInstance(m_weakPtr);
             AdWebServicesBaseUI* basePtr;
             basePtr = (AdWebServicesBaseUI*)Module1.getObjectDangerous((ProxyLink*)m_weakPtr);
