@@ -7,7 +7,7 @@ using System.Runtime.InteropServices.WindowsRuntime;
 [UnsafeValueType]
 internal struct ProjPt
 {
-	private double ezh;
+	private double storage;
 }
 
 [UnsafeValueType]
@@ -15,7 +15,7 @@ internal struct ProjPt
 [NativeCppClass]
 internal struct Trf
 {
-	private double ezg;
+	private double storage;
 }
 
 [UnsafeValueType]
@@ -23,5 +23,5 @@ internal struct Trf
 [StructLayout(LayoutKind.Sequential, Size = 128)]
 internal struct Trf4
 {
-	private double ezi;
+	private double storage;
 }
