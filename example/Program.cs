@@ -134,7 +134,7 @@ internal unsafe static class Example
         Console.WriteLine("8. container helpers");
         int* numbers = (int*)Module1.AllocateNativeMemory(3ul, 4ul);
         numbers[0] = 10; numbers[1] = 20; numbers[2] = 30;
-        std70.IntIterator it, end;
+        std.IntIterator it, end;
         Module1.SetIntIterator(&it, numbers);
         Module1.SetIntIterator(&end, numbers + 3);
         for (; !Module1.StdIteratorEqualsInt(&it, &end); Module1.StdIteratorAdvanceInt(&it))

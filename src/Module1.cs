@@ -915,13 +915,13 @@ internal partial class Module1
 
   [return: MarshalAs(UnmanagedType.U1)]
   internal static unsafe bool StdIteratorEquals(
-    std70.RevitFileInfoIterator* h,
-    std70.RevitFileInfoIterator* _Right)
+    std.RevitFileInfoIterator* h,
+    std.RevitFileInfoIterator* _Right)
   {
     return *(long*) h == *(long*) _Right;
   }
 
-  internal static unsafe std70.RevitFileInfoIterator* StdIteratorAdvance(std70.RevitFileInfoIterator* h)
+  internal static unsafe std.RevitFileInfoIterator* StdIteratorAdvance(std.RevitFileInfoIterator* h)
   {
     int* numPtr = (int*) h;
     long* pointer = (long*) numPtr;
@@ -930,16 +930,16 @@ internal partial class Module1
     return h;
   }
 
-  internal static unsafe RevitFileInfo* StdIteratorTarget(std70.RevitFileInfoIterator* h) => (RevitFileInfo*) *(long*) h;
+  internal static unsafe RevitFileInfo* StdIteratorTarget(std.RevitFileInfoIterator* h) => (RevitFileInfo*) *(long*) h;
 
-  internal static unsafe std70.RevitFileInfoIterator* StdIteratorCopyNext(RevitFileInfoIteratorSource* h, std70.RevitFileInfoIterator* n)
+  internal static unsafe std.RevitFileInfoIterator* StdIteratorCopyNext(RevitFileInfoIteratorSource* h, std.RevitFileInfoIterator* n)
   {
     long* pointer = (long*) n;
     *pointer = (long) AdvanceStdPointer(*(long*) h);
     return n;
   }
 
-  internal static unsafe std70.RevitFileInfoIterator* StdIteratorCopy(RevitFileInfoIteratorSource* h, std70.RevitFileInfoIterator* n)
+  internal static unsafe std.RevitFileInfoIterator* StdIteratorCopy(RevitFileInfoIteratorSource* h, std.RevitFileInfoIterator* n)
   {
     int* numPtr = (int*) n;
     long* pointer = (long*) numPtr;
@@ -950,13 +950,13 @@ internal partial class Module1
 
   [return: MarshalAs(UnmanagedType.U1)]
   internal static unsafe bool StdIteratorEqualsInt(
-    std70.IntIterator* h,
-    std70.IntIterator* _Right)
+    std.IntIterator* h,
+    std.IntIterator* _Right)
   {
     return *(long*) h == *(long*) _Right;
   }
 
-  internal static unsafe std70.IntIterator* StdIteratorAdvanceInt(std70.IntIterator* h)
+  internal static unsafe std.IntIterator* StdIteratorAdvanceInt(std.IntIterator* h)
   {
     int* numPtr = (int*) h;
     long* pointer = (long*) numPtr;
@@ -965,17 +965,17 @@ internal partial class Module1
     return h;
   }
 
-  internal static unsafe int* StdIteratorTargetInt(std70.IntIterator* h) => (int*) *(long*) h;
+  internal static unsafe int* StdIteratorTargetInt(std.IntIterator* h) => (int*) *(long*) h;
 
   [return: MarshalAs(UnmanagedType.U1)]
   internal static unsafe bool StdIteratorEqualsItem(
-    std70.ProjectBrowserItemIterator* h,
-    std70.ProjectBrowserItemIterator* _Right)
+    std.ProjectBrowserItemIterator* h,
+    std.ProjectBrowserItemIterator* _Right)
   {
     return *(long*) h == *(long*) _Right;
   }
 
-  internal static unsafe std70.ProjectBrowserItemIterator* StdIteratorAdvanceItem(std70.ProjectBrowserItemIterator* h)
+  internal static unsafe std.ProjectBrowserItemIterator* StdIteratorAdvanceItem(std.ProjectBrowserItemIterator* h)
   {
     int* numPtr = (int*) h;
     long* pointer = (long*) numPtr;
@@ -984,16 +984,16 @@ internal partial class Module1
     return h;
   }
 
-  internal static unsafe ProjectBrowserItemInfo* StdIteratorTargetItem(std70.ProjectBrowserItemIterator* h) => (ProjectBrowserItemInfo*) *(long*) h;
+  internal static unsafe ProjectBrowserItemInfo* StdIteratorTargetItem(std.ProjectBrowserItemIterator* h) => (ProjectBrowserItemInfo*) *(long*) h;
 
-  internal static unsafe std70.ProjectBrowserItemIterator* StdIteratorCopyNextItem(ProjectBrowserItemIteratorSource* h, std70.ProjectBrowserItemIterator* n)
+  internal static unsafe std.ProjectBrowserItemIterator* StdIteratorCopyNextItem(ProjectBrowserItemIteratorSource* h, std.ProjectBrowserItemIterator* n)
   {
     long* pointer = (long*) n;
     *pointer = (long) AdvanceStdPointer(*(long*) h);
     return n;
   }
 
-  internal static unsafe std70.ProjectBrowserItemIterator* StdIteratorCopyItem(ProjectBrowserItemIteratorSource* h, std70.ProjectBrowserItemIterator* n)
+  internal static unsafe std.ProjectBrowserItemIterator* StdIteratorCopyItem(ProjectBrowserItemIteratorSource* h, std.ProjectBrowserItemIterator* n)
   {
     int* numPtr = (int*) n;
     long* pointer = (long*) numPtr;
@@ -1002,14 +1002,14 @@ internal partial class Module1
     return n;
   }
 
-  internal static unsafe std70.IntIterator* StdIteratorCopyNextInt(IntIteratorSource* h, std70.IntIterator* n)
+  internal static unsafe std.IntIterator* StdIteratorCopyNextInt(IntIteratorSource* h, std.IntIterator* n)
   {
     long* pointer = (long*) n;
     *pointer = (long) AdvanceStdPointer(*(long*) h);
     return n;
   }
 
-  internal static unsafe std70.IntIterator* StdIteratorCopyInt(IntIteratorSource* h, std70.IntIterator* n)
+  internal static unsafe std.IntIterator* StdIteratorCopyInt(IntIteratorSource* h, std.IntIterator* n)
   {
     int* numPtr = (int*) n;
     long* pointer = (long*) numPtr;
@@ -1080,8 +1080,8 @@ internal partial class Module1
     return num != 0;
   }
 
-  internal static unsafe std70.RevitFileInfoIterator* SetRevitFileInfoIterator(
-    std70.RevitFileInfoIterator* h,
+  internal static unsafe std.RevitFileInfoIterator* SetRevitFileInfoIterator(
+    std.RevitFileInfoIterator* h,
     RevitFileInfo* _Ptr)
   {
     int* numPtr1 = (int*) h;
@@ -1093,7 +1093,7 @@ internal partial class Module1
     return h;
   }
 
-  internal static unsafe std70.IntIterator* SetIntIterator(std70.IntIterator* h, int* _Ptr)
+  internal static unsafe std.IntIterator* SetIntIterator(std.IntIterator* h, int* _Ptr)
   {
     int* numPtr1 = (int*) h;
     long* numPtr2 = (long*) numPtr1;
@@ -1113,8 +1113,8 @@ internal partial class Module1
     memmove(toObj, fromObj, 4UL * count);
   }
 
-  internal static unsafe std70.ProjectBrowserItemIterator* SetProjectBrowserItemIterator(
-    std70.ProjectBrowserItemIterator* h,
+  internal static unsafe std.ProjectBrowserItemIterator* SetProjectBrowserItemIterator(
+    std.ProjectBrowserItemIterator* h,
     ProjectBrowserItemInfo* _Ptr)
   {
     int* numPtr1 = (int*) h;

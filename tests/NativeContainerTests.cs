@@ -52,7 +52,7 @@ public unsafe class NativeContainerTests
         values[0] = 2;
         values[1] = 3;
         values[2] = 5;
-        std70.IntIterator it, end;
+        std.IntIterator it, end;
         SetIntIterator(&it, values);
         SetIntIterator(&end, values + 3);
         int digits = 0;
@@ -70,7 +70,7 @@ public unsafe class NativeContainerTests
         long* files = stackalloc long[18];
         files[0] = 1;
         files[9] = 2;
-        std70.RevitFileInfoIterator file, fileEnd;
+        std.RevitFileInfoIterator file, fileEnd;
         SetRevitFileInfoIterator(&file, (RevitFileInfo*)files);
         SetRevitFileInfoIterator(&fileEnd, (RevitFileInfo*)(files + 18));
         long sum = 0;
@@ -81,7 +81,7 @@ public unsafe class NativeContainerTests
         Assert.Equal(102L, sum);
 
         long* items = stackalloc long[] { 11, 22, 33 };
-        std70.ProjectBrowserItemIterator item, itemEnd;
+        std.ProjectBrowserItemIterator item, itemEnd;
         SetProjectBrowserItemIterator(&item, (ProjectBrowserItemInfo*)items);
         SetProjectBrowserItemIterator(&itemEnd, (ProjectBrowserItemInfo*)(items + 3));
         sum = 0;
@@ -93,16 +93,16 @@ public unsafe class NativeContainerTests
 
         // A source holds a node: a copy starts at the node, a next-copy where its first slot points.
         long next = (long)items, node = (long)&next, copy = 0, after = 0;
-        StdIteratorCopy((RevitFileInfoIteratorSource*)&node, (std70.RevitFileInfoIterator*)&copy);
-        StdIteratorCopyNext((RevitFileInfoIteratorSource*)&node, (std70.RevitFileInfoIterator*)&after);
+        StdIteratorCopy((RevitFileInfoIteratorSource*)&node, (std.RevitFileInfoIterator*)&copy);
+        StdIteratorCopyNext((RevitFileInfoIteratorSource*)&node, (std.RevitFileInfoIterator*)&after);
         Assert.True(copy == node && after == next);
         copy = after = 0;
-        StdIteratorCopyItem((ProjectBrowserItemIteratorSource*)&node, (std70.ProjectBrowserItemIterator*)&copy);
-        StdIteratorCopyNextItem((ProjectBrowserItemIteratorSource*)&node, (std70.ProjectBrowserItemIterator*)&after);
+        StdIteratorCopyItem((ProjectBrowserItemIteratorSource*)&node, (std.ProjectBrowserItemIterator*)&copy);
+        StdIteratorCopyNextItem((ProjectBrowserItemIteratorSource*)&node, (std.ProjectBrowserItemIterator*)&after);
         Assert.True(copy == node && after == next);
         copy = after = 0;
-        StdIteratorCopyInt((IntIteratorSource*)&node, (std70.IntIterator*)&copy);
-        StdIteratorCopyNextInt((IntIteratorSource*)&node, (std70.IntIterator*)&after);
+        StdIteratorCopyInt((IntIteratorSource*)&node, (std.IntIterator*)&copy);
+        StdIteratorCopyNextInt((IntIteratorSource*)&node, (std.IntIterator*)&after);
         Assert.True(copy == node && after == next);
     }
 
