@@ -8,9 +8,7 @@ internal partial class Module1
 {
   internal static unsafe NativeHandle* AllocGcHandle(NativeHandle* h, object t)
   {
-    IntPtr num = (IntPtr) GCHandle.Alloc(t);
-    long* pointer = (long*) h;
-    *pointer = (long) num;
+    *(long*) h = (long) (IntPtr) GCHandle.Alloc(t);
     return h;
   }
 
@@ -18,14 +16,9 @@ internal partial class Module1
   [DebuggerStepThrough]
   internal static unsafe void FreeGcHandle(GcHandleBox* h)
   {
-    IntPtr num = new IntPtr(*(long*) (int*) h);
-    IntPtr intPtr = num;
-    GCHandle gcHandle = (GCHandle) intPtr;
+    GCHandle gcHandle = (GCHandle) new IntPtr(*(long*) h);
     gcHandle.Free();
-    int* numPtr = (int*) h;
-    long* pointer = (long*) numPtr;
-    int num1 = 0;
-    *pointer = (long) num1;
+    *(long*) h = 0L;
   }
 
   [SpecialName]
@@ -33,13 +26,8 @@ internal partial class Module1
     GcHandleBox* h,
     GcHandleBox* r)
   {
-    IntPtr num1 = new IntPtr(*(long*) (int*) r);
-    IntPtr intPtr;
-    GCHandle gcHandle = (GCHandle) num1;
-    IntPtr num2 = (IntPtr) GCHandle.Alloc(gcHandle.Target);
-    intPtr = num2;
-    long* pointer = (long*) h;
-    *pointer = (long) intPtr;
+    GCHandle gcHandle = (GCHandle) new IntPtr(*(long*) r);
+    *(long*) h = (long) (IntPtr) GCHandle.Alloc(gcHandle.Target);
     return h;
   }
 
@@ -47,9 +35,7 @@ internal partial class Module1
     GcHandleBox* h,
     Type t)
   {
-    IntPtr num = (IntPtr) GCHandle.Alloc((object) t);
-    long* pointer = (long*) h;
-    *pointer = (long) num;
+    *(long*) h = (long) (IntPtr) GCHandle.Alloc(t);
     return h;
   }
 
@@ -57,9 +43,7 @@ internal partial class Module1
     APIUnmanagedBoxes.NativeValueBox* h,
     Type pObject)
   {
-    IntPtr num = (IntPtr) GCHandle.Alloc((object) pObject);
-    long* pointer = (long*) h;
-    *pointer = (long) num;
+    *(long*) h = (long) (IntPtr) GCHandle.Alloc(pObject);
     return h;
   }
 
@@ -67,10 +51,7 @@ internal partial class Module1
     NativeMovableLink* h,
     NativeMovableLink* other)
   {
-    int* numPtr = (int*) h;
-    long* pointer = (long*) numPtr;
-    long num = 0;
-    *pointer = num;
+    *(long*) h = 0L;
     MoveNativeLink(h, other);
     return h;
   }
@@ -106,10 +87,7 @@ internal partial class Module1
     ManagedProxyToNativeParameter convParam,
     _api_proxytype_tag_enum tag)
   {
-    int* numPtr = (int*) nativeObj;
-    Autodesk.Revit.Proxy.UI.AToastNotificationDurationProxy durationProxy = managedObj;
-    int num1 = (int) durationProxy;
-    *numPtr = num1;
+    *(int*) nativeObj = (int) managedObj;
   }
 
   internal static unsafe void WriteToastIconEnum(
@@ -118,10 +96,7 @@ internal partial class Module1
     ManagedProxyToNativeParameter convParam,
     _api_proxytype_tag_enum tag)
   {
-    int* numPtr = (int*) nativeObj;
-    Autodesk.Revit.Proxy.UI.AToastNotificationIconProxy notificationIconProxy = managedObj;
-    int num = (int) notificationIconProxy;
-    *numPtr = num;
+    *(int*) nativeObj = (int) managedObj;
   }
 
   internal static unsafe void ReadNativeBool(
@@ -143,8 +118,7 @@ internal partial class Module1
     }
     else
     {
-      Autodesk.Revit.Proxy.AdWebServicesBaseUIProxy servicesBaseUiProxy = new Autodesk.Revit.Proxy.AdWebServicesBaseUIProxy((IntPtr) (void*) nativeObj, false);
-      managedObj = servicesBaseUiProxy;
+      managedObj = new Autodesk.Revit.Proxy.AdWebServicesBaseUIProxy((IntPtr) nativeObj, false);
     }
   }
 
@@ -154,10 +128,7 @@ internal partial class Module1
     ManagedProxyToNativeParameter convParam,
     _api_proxytype_tag_enum tag)
   {
-    int* numPtr = (int*) nativeObj;
-    Autodesk.Revit.Proxy.UI.UIThemeProxy uiThemeProxy = managedObj;
-    int num = (int) uiThemeProxy;
-    *numPtr = num;
+    *(int*) nativeObj = (int) managedObj;
   }
 
   internal static unsafe void ReadNativeColor(
@@ -165,8 +136,7 @@ internal partial class Module1
     ref Autodesk.Revit.Proxy.DB.ColorProxy managedObj,
     _api_proxytype_tag_acolor tag)
   {
-    Autodesk.Revit.Proxy.DB.ColorProxy colorProxy = new Autodesk.Revit.Proxy.DB.ColorProxy((uint) *nativeObj);
-    managedObj = colorProxy;
+    managedObj = new Autodesk.Revit.Proxy.DB.ColorProxy(*nativeObj);
   }
 
   internal static unsafe void ReadAppFrameThemeEnum(
@@ -174,8 +144,7 @@ internal partial class Module1
     ref Autodesk.Revit.Proxy.UI.UIThemeProxy managedObj,
     _api_proxytype_tag_enum tag)
   {
-    int* numPtr = (int*) nativeObj;
-    managedObj = (Autodesk.Revit.Proxy.UI.UIThemeProxy)(*numPtr);
+    managedObj = (Autodesk.Revit.Proxy.UI.UIThemeProxy) (*(int*) nativeObj);
   }
 
   internal static unsafe void WriteNativeBool(
@@ -198,8 +167,7 @@ internal partial class Module1
     }
     else
     {
-      Autodesk.Revit.Proxy.UI.ContextMenuManagerProxy menuManagerProxy = new Autodesk.Revit.Proxy.UI.ContextMenuManagerProxy((IntPtr) (void*) nativeObj, false);
-      managedObj = menuManagerProxy;
+      managedObj = new Autodesk.Revit.Proxy.UI.ContextMenuManagerProxy((IntPtr) nativeObj, false);
     }
   }
 
@@ -261,8 +229,7 @@ internal partial class Module1
     ref Autodesk.Revit.Proxy.UI.DockPositionProxy managedObj,
     _api_proxytype_tag_enum tag)
   {
-    int* numPtr = (int*) nativeObj;
-    managedObj = (Autodesk.Revit.Proxy.UI.DockPositionProxy)(*numPtr);
+    managedObj = (Autodesk.Revit.Proxy.UI.DockPositionProxy) (*(int*) nativeObj);
   }
 
   internal static unsafe void WriteDockPositionEnum(
@@ -271,10 +238,7 @@ internal partial class Module1
     ManagedProxyToNativeParameter convParam,
     _api_proxytype_tag_enum tag)
   {
-    int* numPtr = (int*) nativeObj;
-    Autodesk.Revit.Proxy.UI.DockPositionProxy dockPositionProxy = managedObj;
-    int num = (int) dockPositionProxy;
-    *numPtr = num;
+    *(int*) nativeObj = (int) managedObj;
   }
 
   internal static unsafe void ReadScreenRectangle(
@@ -326,10 +290,7 @@ internal partial class Module1
     ManagedProxyToNativeParameter convParam,
     _api_proxytype_tag_enum tag)
   {
-    int* numPtr = (int*) nativeObj;
-    Autodesk.Revit.Proxy.UI.DoubleClickTargetProxy doubleClickTargetProxy = managedObj;
-    int num = (int) doubleClickTargetProxy;
-    *numPtr = num;
+    *(int*) nativeObj = (int) managedObj;
   }
 
   internal static unsafe void ReadDoubleClickActionEnum(
@@ -337,8 +298,7 @@ internal partial class Module1
     ref Autodesk.Revit.Proxy.UI.DoubleClickActionProxy managedObj,
     _api_proxytype_tag_enum tag)
   {
-    int* numPtr = (int*) nativeObj;
-    managedObj = (Autodesk.Revit.Proxy.UI.DoubleClickActionProxy)(*numPtr);
+    managedObj = (Autodesk.Revit.Proxy.UI.DoubleClickActionProxy) (*(int*) nativeObj);
   }
 
   internal static unsafe void WriteDoubleClickActionEnum(
@@ -347,10 +307,7 @@ internal partial class Module1
     ManagedProxyToNativeParameter convParam,
     _api_proxytype_tag_enum tag)
   {
-    int* numPtr = (int*) nativeObj;
-    Autodesk.Revit.Proxy.UI.DoubleClickActionProxy doubleClickActionProxy = managedObj;
-    int num = (int) doubleClickActionProxy;
-    *numPtr = num;
+    *(int*) nativeObj = (int) managedObj;
   }
 
   internal static unsafe void ReadContextMenu(
@@ -364,8 +321,7 @@ internal partial class Module1
     }
     else
     {
-      Autodesk.Revit.Proxy.UI.ContextMenuProxy menuProxy = new Autodesk.Revit.Proxy.UI.ContextMenuProxy((IntPtr) (void*) nativeObj, false);
-      managedObj = menuProxy;
+      managedObj = new Autodesk.Revit.Proxy.UI.ContextMenuProxy((IntPtr) nativeObj, false);
     }
   }
 
@@ -410,8 +366,7 @@ internal partial class Module1
     ref Autodesk.Revit.Proxy.DB.ElementIdProxy managedObj,
     _api_proxytype_tag_elementid tag)
   {
-    Autodesk.Revit.Proxy.DB.ElementIdProxy elementIdProxy = new Autodesk.Revit.Proxy.DB.ElementIdProxy(*nativeObj);
-    managedObj = elementIdProxy;
+    managedObj = new Autodesk.Revit.Proxy.DB.ElementIdProxy(*nativeObj);
   }
 
   internal static unsafe void WriteUpdaterId(
@@ -470,18 +425,14 @@ internal partial class Module1
     ref Autodesk.Revit.Proxy.UI.ThemeTypeProxy managedObj,
     _api_proxytype_tag_enum tag)
   {
-    int* numPtr = (int*) nativeObj;
-    managedObj = (Autodesk.Revit.Proxy.UI.ThemeTypeProxy)(*numPtr);
+    managedObj = (Autodesk.Revit.Proxy.UI.ThemeTypeProxy) (*(int*) nativeObj);
   }
 
   internal static unsafe std.NativeBuffer64* ReturnSameStdPointer(std.NativeBuffer64* _Arg) => _Arg;
 
   internal static unsafe CoordinateSystems.NodeVector* ClearNativeVectorPointer(CoordinateSystems.NodeVector* h)
   {
-    int* numPtr = (int*) h;
-    long* pointer = (long*) numPtr;
-    long num = 0;
-    *pointer = num;
+    *(long*) h = 0L;
     return h;
   }
 
@@ -499,15 +450,7 @@ internal partial class Module1
     IParamDefExternalButtonUIProviderWeakPointer* h,
     IParamDefExternalButtonUIProvider* ptr)
   {
-    ReferenceableClass* number;
-    if ((IntPtr) (void*) ptr != IntPtr.Zero)
-    {
-      ReferenceableClass* pointer = (ReferenceableClass*) ptr;
-      number = AddReference(pointer);
-    }
-    else
-      number = (ReferenceableClass*) null;
-    SetLinkTarget((ProxyLink*) h, number);
+    SetLinkTarget((ProxyLink*) h, ptr != null ? AddReference((ReferenceableClass*) ptr) : null);
     return h;
   }
 
@@ -521,15 +464,7 @@ internal partial class Module1
     ExternalCommandsDataWeakPointer* h,
     ExternalCommandsData* ptr)
   {
-    ReferenceableClass* number;
-    if ((IntPtr) (void*) ptr != IntPtr.Zero)
-    {
-      ReferenceableClass* pointer = (ReferenceableClass*) ptr;
-      number = AddReference(pointer);
-    }
-    else
-      number = (ReferenceableClass*) null;
-    SetLinkTarget((ProxyLink*) h, number);
+    SetLinkTarget((ProxyLink*) h, ptr != null ? AddReference((ReferenceableClass*) ptr) : null);
     return h;
   }
 
@@ -543,15 +478,7 @@ internal partial class Module1
     ContextMenuCreatorLink* h,
     IContextMenuCreator* ptr)
   {
-    ReferenceableClass* number;
-    if ((IntPtr) (void*) ptr != IntPtr.Zero)
-    {
-      ReferenceableClass* pointer = (ReferenceableClass*) ptr;
-      number = AddReference(pointer);
-    }
-    else
-      number = (ReferenceableClass*) null;
-    SetLinkTarget((ProxyLink*) h, number);
+    SetLinkTarget((ProxyLink*) h, ptr != null ? AddReference((ReferenceableClass*) ptr) : null);
     return h;
   }
 
@@ -565,15 +492,7 @@ internal partial class Module1
     ContextMenuManagerLink* h,
     ContextMenuManager* ptr)
   {
-    ReferenceableClass* number;
-    if ((IntPtr) (void*) ptr != IntPtr.Zero)
-    {
-      ReferenceableClass* pointer = (ReferenceableClass*) ptr;
-      number = AddReference(pointer);
-    }
-    else
-      number = (ReferenceableClass*) null;
-    SetLinkTarget((ProxyLink*) h, number);
+    SetLinkTarget((ProxyLink*) h, ptr != null ? AddReference((ReferenceableClass*) ptr) : null);
     return h;
   }
 
@@ -587,15 +506,7 @@ internal partial class Module1
     ContextMenuLink* h,
     ContextMenu* ptr)
   {
-    ReferenceableClass* number;
-    if ((IntPtr) (void*) ptr != IntPtr.Zero)
-    {
-      ReferenceableClass* pointer = (ReferenceableClass*) ptr;
-      number = AddReference(pointer);
-    }
-    else
-      number = (ReferenceableClass*) null;
-    SetLinkTarget((ProxyLink*) h, number);
+    SetLinkTarget((ProxyLink*) h, ptr != null ? AddReference((ReferenceableClass*) ptr) : null);
     return h;
   }
 
@@ -609,15 +520,7 @@ internal partial class Module1
     WebServicesBaseUILink* h,
     AdWebServicesBaseUI* ptr)
   {
-    ReferenceableClass* number;
-    if ((IntPtr) (void*) ptr != IntPtr.Zero)
-    {
-      ReferenceableClass* pointer = (ReferenceableClass*) ptr;
-      number = AddReference(pointer);
-    }
-    else
-      number = (ReferenceableClass*) null;
-    SetLinkTarget((ProxyLink*) h, number);
+    SetLinkTarget((ProxyLink*) h, ptr != null ? AddReference((ReferenceableClass*) ptr) : null);
     return h;
   }
 
@@ -640,15 +543,7 @@ internal partial class Module1
     ToastNotificationLink* h,
     AToastNotification* ptr)
   {
-    ReferenceableClass* number;
-    if ((IntPtr) (void*) ptr != IntPtr.Zero)
-    {
-      ReferenceableClass* pointer = (ReferenceableClass*) ptr;
-      number = AddReference(pointer);
-    }
-    else
-      number = (ReferenceableClass*) null;
-    SetLinkTarget((ProxyLink*) h, number);
+    SetLinkTarget((ProxyLink*) h, ptr != null ? AddReference((ReferenceableClass*) ptr) : null);
     return h;
   }
 
@@ -895,21 +790,12 @@ internal partial class Module1
 
   internal static unsafe void FreeNativeVectorBuffer(CoordinateSystems.NodeVector* h)
   {
-    long* pointer = (long*) h;
-    long num = (long) *pointer;
-    int num1;
-    if ((ulong) num == 0UL)
-      num1 = 0;
-    else
-      num1 = 1;
-    if ((byte) num1 != (byte) 0)
+    long num = *(long*) h;
+    if (num != 0L)
     {
       DestroyStdObject((std.StdListBase*) num);
       FreeNativeMemory((void*) *(long*) h);
-      int* numPtr = (int*) h;
-      long* numPtr1 = (long*) numPtr;
-      long num2 = 0;
-      *numPtr1 = num2;
+      *(long*) h = 0L;
     }
   }
 
@@ -923,10 +809,7 @@ internal partial class Module1
 
   internal static unsafe std.RevitFileInfoIterator* StdIteratorAdvance(std.RevitFileInfoIterator* h)
   {
-    int* numPtr = (int*) h;
-    long* pointer = (long*) numPtr;
-    long num1 = unchecked ((long) *pointer + 72L);
-    *pointer = num1;
+    *(long*) h += 72L;
     return h;
   }
 
@@ -941,10 +824,7 @@ internal partial class Module1
 
   internal static unsafe std.RevitFileInfoIterator* StdIteratorCopy(RevitFileInfoIteratorSource* h, std.RevitFileInfoIterator* n)
   {
-    int* numPtr = (int*) n;
-    long* pointer = (long*) numPtr;
-    long num = (long) *(long*) (int*) h;
-    *pointer = num;
+    *(long*) n = *(long*) h;
     return n;
   }
 
@@ -958,10 +838,7 @@ internal partial class Module1
 
   internal static unsafe std.IntIterator* StdIteratorAdvanceInt(std.IntIterator* h)
   {
-    int* numPtr = (int*) h;
-    long* pointer = (long*) numPtr;
-    long num1 = unchecked ((long) *pointer + 4L);
-    *pointer = num1;
+    *(long*) h += 4L;
     return h;
   }
 
@@ -977,10 +854,7 @@ internal partial class Module1
 
   internal static unsafe std.ProjectBrowserItemIterator* StdIteratorAdvanceItem(std.ProjectBrowserItemIterator* h)
   {
-    int* numPtr = (int*) h;
-    long* pointer = (long*) numPtr;
-    long num1 = unchecked ((long) *pointer + 8L);
-    *pointer = num1;
+    *(long*) h += 8L;
     return h;
   }
 
@@ -995,10 +869,7 @@ internal partial class Module1
 
   internal static unsafe std.ProjectBrowserItemIterator* StdIteratorCopyItem(ProjectBrowserItemIteratorSource* h, std.ProjectBrowserItemIterator* n)
   {
-    int* numPtr = (int*) n;
-    long* pointer = (long*) numPtr;
-    long num = (long) *(long*) (int*) h;
-    *pointer = num;
+    *(long*) n = *(long*) h;
     return n;
   }
 
@@ -1011,10 +882,7 @@ internal partial class Module1
 
   internal static unsafe std.IntIterator* StdIteratorCopyInt(IntIteratorSource* h, std.IntIterator* n)
   {
-    int* numPtr = (int*) n;
-    long* pointer = (long*) numPtr;
-    long num = (long) *(long*) (int*) h;
-    *pointer = num;
+    *(long*) n = *(long*) h;
     return n;
   }
 
@@ -1055,12 +923,7 @@ internal partial class Module1
   [return: MarshalAs(UnmanagedType.U1)]
   internal static unsafe bool StdPointerHasValue(CoordinateSystems.BlockHolder* h)
   {
-    int num;
-    if (*(long*) h == 0L)
-      num = 0;
-    else
-      num = 1;
-    return num != 0;
+    return *(long*) h != 0L;
   }
 
   internal static unsafe CoordinateSystems.NodeAllocator* CastToNodeAllocator(CoordinateSystems.NodeVector* h) => (CoordinateSystems.NodeAllocator*) h;
@@ -1072,35 +935,20 @@ internal partial class Module1
   [return: MarshalAs(UnmanagedType.U1)]
   internal static unsafe bool StdNodeHasValue(CoordinateSystems.NodeVector* h)
   {
-    int num;
-    if (*(long*) h == 0L)
-      num = 0;
-    else
-      num = 1;
-    return num != 0;
+    return *(long*) h != 0L;
   }
 
   internal static unsafe std.RevitFileInfoIterator* SetRevitFileInfoIterator(
     std.RevitFileInfoIterator* h,
     RevitFileInfo* _Ptr)
   {
-    int* numPtr1 = (int*) h;
-    long* numPtr2 = (long*) numPtr1;
-    int* numPtr3 = (int*) _Ptr;
-    long* pointer = (long*) numPtr3;
-    long num = (long) (int*) (void*) pointer;
-    *numPtr2 = num;
+    *(long*) h = (long) _Ptr;
     return h;
   }
 
   internal static unsafe std.IntIterator* SetIntIterator(std.IntIterator* h, int* _Ptr)
   {
-    int* numPtr1 = (int*) h;
-    long* numPtr2 = (long*) numPtr1;
-    int* numPtr3 = (int*) _Ptr;
-    long* pointer = (long*) numPtr3;
-    long num = (long) (int*) (void*) pointer;
-    *numPtr2 = num;
+    *(long*) h = (long) _Ptr;
     return h;
   }
 
@@ -1117,12 +965,7 @@ internal partial class Module1
     std.ProjectBrowserItemIterator* h,
     ProjectBrowserItemInfo* _Ptr)
   {
-    int* numPtr1 = (int*) h;
-    long* numPtr2 = (long*) numPtr1;
-    int* numPtr3 = (int*) _Ptr;
-    long* pointer = (long*) numPtr3;
-    long num = (long) (int*) (void*) pointer;
-    *numPtr2 = num;
+    *(long*) h = (long) _Ptr;
     return h;
   }
 
@@ -1161,12 +1004,7 @@ internal partial class Module1
 
   internal static unsafe std.RuntimeClassSlot* SetRuntimeClassPointer(std.RuntimeClassSlot* h, ARuntimeClass** n)
   {
-    int* numPtr1 = (int*) h;
-    long* numPtr2 = (long*) numPtr1;
-    int* numPtr3 = (int*) n;
-    long* pointer = (long*) numPtr3;
-    long num = (long) (int*) (void*) pointer;
-    *numPtr2 = num;
+    *(long*) h = (long) n;
     return h;
   }
 
