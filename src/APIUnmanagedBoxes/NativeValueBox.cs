@@ -11,10 +11,9 @@ internal struct NativeValueBox
 
 	public unsafe static void CopyFrom(NativeValueBox* destination, NativeValueBox* source)
 	{
-		NativeValueBox* ptr = destination;
-		if (ptr != null)
+		if (destination != null)
 		{
-			Module1.CopyGcHandle((GcHandleBox*)ptr, (GcHandleBox*)source);
+			Module1.CopyGcHandle((GcHandleBox*)destination, (GcHandleBox*)source);
 		}
 	}
 

@@ -52,7 +52,7 @@ internal class ModuleUninitializer : Stack
 			IEnumerator enumerator = GetEnumerator();
 			try
 			{
-				while (((IEnumerator)enumerator).MoveNext())
+				while (enumerator.MoveNext())
 				{
 					((EventHandler)enumerator.Current)(source, arguments);
 				}

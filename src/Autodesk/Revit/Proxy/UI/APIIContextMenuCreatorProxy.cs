@@ -181,7 +181,7 @@ private void deleteWeakPointer()
     {
         if (m_weakPtr != null)
         {
-            void* temp = Module1.DeleteContextMenuCreatorLink( m_weakPtr, 1u );
+            Module1.DeleteContextMenuCreatorLink( m_weakPtr, 1u );
         }
     }
     finally
@@ -279,7 +279,7 @@ private void deleteWeakPointer()
     {
         if (m_weakPtr != null)
         {
-            void* temp = Module1.DeleteContextMenuManagerLink( m_weakPtr, 1u );
+            Module1.DeleteContextMenuManagerLink( m_weakPtr, 1u );
         }
     }
     finally
@@ -510,7 +510,7 @@ private void deleteWeakPointer()
     {
         if (m_weakPtr != null)
         {
-            void* temp = Module1.DeleteContextMenuLink( m_weakPtr, 1u );
+            Module1.DeleteContextMenuLink( m_weakPtr, 1u );
         }
     }
     finally
@@ -577,7 +577,7 @@ private void deleteWeakPointer()
     {
         if (m_weakPtr != null)
         {
-            void* temp = Module1.DeleteMenuItemLink( m_weakPtr, 1u );
+            Module1.DeleteMenuItemLink( m_weakPtr, 1u );
         }
     }
     finally
