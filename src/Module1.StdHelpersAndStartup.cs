@@ -511,7 +511,7 @@ internal partial class Module1
         // Always throws. The message says that a second failure happened after the first load
         // failure, and the exception carries both the original and the nested exception.
         throw new NativeModule.ModuleLoadExceptionHandlerException(
-            "A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n",
+            NativeModule.ModuleLoadException.Nested,
             innerException,
             nestedException);
     }
